@@ -51,9 +51,9 @@ namespace InsightRaaS
         public AuthenticationException(string errMsg, Exception innerException) : base(errMsg, innerException) { }
         /// <summary>
         /// This constructor exists only for legacy binary-formatter deserialization. The Obsolete
-        /// attribute reports the same SYSLIB0051 diagnostic as the base constructor it calls.
+        /// attribute names SYSLIB0051, the diagnostic of the base constructor it calls.
         /// </summary>
-        [Obsolete(DiagnosticId = "SYSLIB0051")]
+        [Obsolete("SYSLIB0051")]
         protected AuthenticationException(
             SerializationInfo info,
             StreamingContext context) : base(info, context) { }
@@ -65,7 +65,7 @@ namespace InsightRaaS
         public UploadException() { }
         public UploadException(string errMsg) : base(errMsg) { }
         public UploadException(string errMsg, Exception innerException) : base(errMsg, innerException) { }
-        [Obsolete(DiagnosticId = "SYSLIB0051")]
+        [Obsolete("SYSLIB0051")]
         protected UploadException(
             SerializationInfo info,
             StreamingContext context) : base(info, context) { }
@@ -77,7 +77,7 @@ namespace InsightRaaS
         public QuotaUnavailableException() { }
         public QuotaUnavailableException(string errMsg) : base(errMsg) { }
         public QuotaUnavailableException(string errMsg, Exception innerException) : base(errMsg, innerException) { }
-        [Obsolete(DiagnosticId = "SYSLIB0051")]
+        [Obsolete("SYSLIB0051")]
         protected QuotaUnavailableException(
             SerializationInfo info,
             StreamingContext context) : base(info, context) { }
