@@ -72,6 +72,8 @@ namespace ClimateData
         {
             if (dayOfYear > 365) // Skips leap day if it is included in the weather data file
                 dayOfYear = 365;
+            if (dayOfYear < 1)
+                dayOfYear = 1;
             
             return weatherDataByDays[dayOfYear][hourOfDay];
         }
@@ -299,7 +301,7 @@ namespace ClimateData
             double bestValue = 0; // does not account for indoor sun conditions
             if (weatherDataByDays != null)
             {
-                int dayOfYear = desiredDate.DayOfYear - 1; // Remove leap day if it is included in the weather file
+                int dayOfYear = desiredDate.DayOfYear;
                 int dayOffset = 4;
                 int count = 0;
                 for (int day = (dayOfYear - dayOffset); day < (dayOfYear + dayOffset); day++) // reduced timeframe of day search to "day of the year + and - 'dayOffset'"

@@ -150,6 +150,9 @@ namespace ClimateData.ThorServiceV2 {
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
         Csv = 2,
+        
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        MRA = 3,
     }
     [System.CodeDom.Compiler.GeneratedCode("Microsoft.Tools.ServiceModel.Svcutil", "2.1.0")]
     [System.Runtime.Serialization.DataContractAttribute(Name="WeatherType", Namespace="http://schemas.datacontract.org/2004/07/ThorWCF.Contract")]

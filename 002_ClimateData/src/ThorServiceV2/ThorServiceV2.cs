@@ -1086,6 +1086,7 @@ namespace ClimateData {
     ///  - Station id
     ///  - Hourly / Annual
     /// </summary>
+    [System.ServiceModel.ServiceContractAttribute(Namespace="http://climateserver.autodesk.com", Name="IThorService")]
     public interface IWeatherService {
         
         /// <summary>
@@ -1133,7 +1134,7 @@ namespace ClimateData {
         /// file.</param>
         /// <returns>A byte block containing the data file.</returns>
         [System.ServiceModel.OperationContractAttribute()]
-        byte[] GetDataFile(int stationId, int year, ClimateData.ThorServiceV2.WeatherDataFileFormat fileFormat);
+        byte[] GetDataFile(int stationId, int year, [System.ServiceModel.MessageParameterAttribute(Name="format")] ClimateData.ThorServiceV2.WeatherDataFileFormat fileFormat);
         
         /// <summary>
         /// Gets if the weather station has detailed hourly data.
