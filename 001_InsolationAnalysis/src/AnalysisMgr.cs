@@ -11,6 +11,7 @@ using System.IO;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using View = Autodesk.Revit.DB.View;
 
 #endregion
 #region Namespaces

@@ -170,7 +170,7 @@ namespace InsolationAnalysis
             // Passed with the style name to the SelectDisplayStyle event; its meaning is defined
             // by the event handler.
             int ChartCoverLength = 1;
-            string Str_sChartType = settings.AnalysisType == SolarAnalysisType.IrradianceReflected
+            string Str_sChartType = settings.AnalysisType == EAnalysisType.Insolation
                 ? Resources.AVFStyle_SolarAnalysisDefault
                 : Resources.AVFStyle_SolarAnalysisPVDefault; 
 

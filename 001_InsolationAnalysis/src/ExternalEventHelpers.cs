@@ -14,7 +14,7 @@ namespace InsolationAnalysis
         /// <summary>
         /// Looks up the spatial field manager of the view.
         /// </summary>
-        public static void ClearSpatialFieldManager(object[] parameters)
+        public static void ClearSpatialFieldManager(params object[] parameters)
         {
             if (parameters == null || parameters.Length != 1)
                 return;
@@ -30,7 +30,7 @@ namespace InsolationAnalysis
         /// <summary>
         /// Reset SpatialFieldManager and analysis results.
         /// </summary>
-        public static void ResetAnalysisResults(object[] parameters)
+        public static void ResetAnalysisResults(params object[] parameters)
         {
             if (parameters == null || parameters.Length != 1)
                 return;

@@ -22,6 +22,13 @@ namespace InsolationAnalysis
         }
 
         /// <summary>
+        /// Posting a command needs the UI application, so without a UI there is nothing to do.
+        /// </summary>
+        public override void Execute(Autodesk.Revit.ApplicationServices.Application app)
+        {
+        }
+
+        /// <summary>
         /// The Execute method.
         /// </summary>
         public override void Execute(Autodesk.Revit.UI.UIApplication app)

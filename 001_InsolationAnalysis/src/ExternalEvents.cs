@@ -111,7 +111,7 @@ namespace InsolationAnalysis
     /// </summary>
     /// <param name="type">Event type.</param>     
     /// <param name="parameters">Array of required parameters.</param>
-    public void Raise(ExternalEventTaskType type, object[] parameters)
+    public void Raise(ExternalEventTaskType type, params object[] parameters)
     {
       // Creates the parameter slot lazily on the first Raise of this type.
       if (!m_params.ContainsKey(type) || m_params[type] == null)

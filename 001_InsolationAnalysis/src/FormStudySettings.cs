@@ -7,6 +7,8 @@ using System.Text;
 using System.Windows.Forms;
 using Autodesk.Ecotect.EcotectAPI;
 using Autodesk.Revit.DB;
+using Form = System.Windows.Forms.Form;
+using Panel = System.Windows.Forms.Panel;
 
 namespace InsolationAnalysis;
 

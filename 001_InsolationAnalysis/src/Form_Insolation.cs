@@ -16,6 +16,7 @@ using Autodesk.Ecotect.EcotectAPI;
 using Autodesk.Ecotect.ClimateData;
 using Autodesk.Revit.DB.Analysis;
 using UserInterfaceUtility.Framework.Processes;
+using View = Autodesk.Revit.DB.View;
 
 namespace InsolationAnalysis
 {
@@ -24,6 +25,8 @@ namespace InsolationAnalysis
         #region METHODS
 
         #region OVERRIDES
+
+		public static Form_Insolation GetInstance() => Singleton<Form_Insolation>.GetInstance();
 
 		public Form_Insolation( )
 		{

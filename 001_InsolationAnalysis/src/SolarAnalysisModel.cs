@@ -17,6 +17,8 @@ namespace InsolationAnalysis
     // Apex Model Class.
     public class InsolationAnalysisModel
     {
+        public static InsolationAnalysisModel GetInstance() => Singleton<InsolationAnalysisModel>.GetInstance();
+
         public InsolationAnalysisModel()
         {
             m_AnalyzeFacesMgr = new AnalyzeFacesMgr();
