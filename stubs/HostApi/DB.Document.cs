@@ -388,6 +388,7 @@ namespace Autodesk.Revit.DB
             s_triggers.Add((id, filter, change));
         }
         public static void RemoveAllTriggers(UpdaterId id) => s_triggers.RemoveAll(t => t.id.Equals(id));
+        public static bool IsUpdaterRegistered(UpdaterId id) => s_updaters.ContainsKey(id);
 
         internal static void Run(Document doc, List<Transaction.Change> changes)
         {
