@@ -173,7 +173,8 @@ namespace InsolationAnalysis
 				UIMemoryModel memMdl = calcPackage.Model.UIMemoryModelMgr.GetMemoryModelForView(view);
 				// Has the selection changed or the visualization not yet initialized?
 				bool initializeVisualization = SpatialFieldManager.GetSpatialFieldManager(calcPackage.View) is null;
-				initializeVisualization = initializeVisualization || !calcPackage.Model.VisualizationMgr.IsInitialized(calcPackage.View);
+				initializeVisualization = initializeVisualization || !calcPackage.Model.VisualizationMgr.IsInitialized(calcPackage.View)
+					|| SpatialFieldManager.GetSpatialFieldManager(calcPackage.View).NumberOfMeasurements != VisualizationMgr.MeasurementCount(calcPackage.CalcSetting.AnalysisType);
 				if (((null != memMdl) && (memMdl.SelectionChanged)) || (initializeVisualization))
 					calcPackage.Model.VisualizationMgr.Initialize(calcPackage.View, faceRefs, calcPackage.CalcSetting);
 			}

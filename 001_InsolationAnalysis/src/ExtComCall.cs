@@ -440,6 +440,7 @@ namespace InsolationAnalysis
             View NewView = e.CurrentActiveView;
             Form_Insolation dlg = Singleton<Form_Insolation>.GetInstance();
             dlg.Application = NewView.Document.Application;
+            m_RevitDoc = NewView.Document;
 
             InsolationAnalysisModel m_InsolationAnalysisModel = Singleton<InsolationAnalysisModel>.GetInstance();
             string docId = Persistence.ReadDocumentIdentifier(NewView.Document);
@@ -469,6 +470,8 @@ namespace InsolationAnalysis
 
             if (dlg.Visible) 
             {
+                // As in DoExecute, the document identifier must exist before SwitchToView.
+                Persistence.InitializeDocumentIdentifier(NewView.Document);
                 // SwitchToView returning false leaves the dialog open but disabled for views it
                 // cannot analyse.
                 if (dlg.SwitchToView(NewView))
@@ -512,6 +515,8 @@ namespace InsolationAnalysis
             // cache entry points to a view that no longer exists.
             if (e.GetDeletedElementIds().Count > 0)
             {
+                // Clearing the view's cache drops the analysis package, so its analysis is stopped first.
+                m_InsolationAnalysisModel.StopAnalysisIfViewDeleted(e.GetDeletedElementIds());
                 IList<String> deletedViews = m_InsolationAnalysisModel.UIMemoryModelMgr.CheckForDeletedView();
                 foreach (string viewId in deletedViews)
                 {
@@ -533,7 +538,7 @@ namespace InsolationAnalysis
                     {
                         MemoryModel.SelectionChanged = true;
                     }
-                    ExternalEventHelpers.ResetAnalysisResults(doc.ActiveView);
+                    m_InsolationAnalysisModel.ExternalEventMgr.Raise(ExternalEventTaskType.ResetSpatialFieldManager, doc.ActiveView);
                 }
 
                 // Check mass-related updating
@@ -645,7 +650,7 @@ namespace InsolationAnalysis
                                             massElementDeleted.Add(deletedElementId);
                                         }
 
-                                        ExternalEventHelpers.ResetAnalysisResults(doc.ActiveView); 
+                                        m_InsolationAnalysisModel.ExternalEventMgr.Raise(ExternalEventTaskType.ResetSpatialFieldManager, doc.ActiveView); 
                                         m_InsolationAnalysisModel.AnalyzeFacesMgr.UpdateAnalyzeFaces(massElementDeleted, massElementUpdated);
                                     }
                                     #endregion
@@ -791,7 +796,7 @@ namespace InsolationAnalysis
                             m_InsolationAnalysisModel.SetShadingMaskChangedSinceAnalysis(docId, true);
 
                             // Clear the spatialfieldmanager, because the geometry context is different since last analysis
-                            ExternalEventHelpers.ResetAnalysisResults(doc.ActiveView);
+                            m_InsolationAnalysisModel.ExternalEventMgr.Raise(ExternalEventTaskType.ResetSpatialFieldManager, doc.ActiveView);
 
                             UIMemoryModel MemoryModel = m_InsolationAnalysisModel.UIMemoryModelMgr.GetMemoryModelForView(doc.ActiveView);
                             if (MemoryModel != null)

@@ -12,7 +12,7 @@ namespace InsolationAnalysis
     public class ExternalEventHelpers
     {
         /// <summary>
-        /// Looks up the spatial field manager of the view.
+        /// Clears the results in the spatial field manager of the view.
         /// </summary>
         public static void ClearSpatialFieldManager(params object[] parameters)
         {
@@ -25,6 +25,8 @@ namespace InsolationAnalysis
 
             Document doc = currentView.Document;
             SpatialFieldManager sfm = SpatialFieldManager.GetSpatialFieldManager(currentView);
+            if (sfm != null)
+                sfm.Clear();
         }
 
         /// <summary>
@@ -63,8 +65,12 @@ namespace InsolationAnalysis
                 else
                 {
                     // An existing manager is cleared, and a visible dialog drops its results to
-                    // match.
+                    // match. The cleared manager has no primitives left, so the next analysis
+                    // initializes the display again, as after a selection change.
                     sfm.Clear();
+                    UIMemoryModel memoryModel = InsolationAnalysisModel.GetInstance().UIMemoryModelMgr.GetMemoryModelForView(currentView);
+                    if (memoryModel != null)
+                        memoryModel.SelectionChanged = true;
                     if (dialogVisible)
                     {
                         dialog.ClearResults(false);

@@ -744,9 +744,9 @@ namespace InsolationAnalysis
 		private void SetCustomResultsData()
 		{
 			label_UpdateForResults.Visible = false;
-			double peak, cumulative, average;
+			double area, cumulative, average;
 			if (ResultsUtil.CalculateAverageFaceValues(
-				m_ActiveView, out peak, out cumulative, out average))
+				m_ActiveView, out cumulative, out area, out average))
 			{
 				SetLabelVisibilityForResults1(true);
 				string formatString = "{0:N0}";

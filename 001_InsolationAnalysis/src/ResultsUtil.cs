@@ -97,15 +97,15 @@ namespace InsolationAnalysis
             double areaMultiplier = 1.0;
 
             // Units at or above Percent are left unscaled; below it the value multiplier is
-            // applied, and any unit other than kWh per square metre also converts the area from
-            // square feet to square metres.
+            // applied, and any unit per square metre also converts the area from square feet to
+            // square metres.
             if (resultsSchema.CurrentUnits < (int)EnumResultUnits.Percent)
             {
                 // unit conversion
                 EnumResultUnits unitResults = (EnumResultUnits)resultsSchema.CurrentUnits;
                 resultMultiplier = DisplayEnumUtility.UnitEnumToMultiplierMap[unitResults];
                 // area conversion
-                if (unitResults != EnumResultUnits.kWhPerSquareMeter)
+                if (unitResults != EnumResultUnits.BTUPerSquareFoot)
                 {
                     areaMultiplier = DisplayEnumUtility.Ft2ToM2;
                 }

@@ -259,6 +259,7 @@ namespace InsolationAnalysis
                 VisualizationMgr.ResetSpatialFieldManager(view);
                 return;
             }
+            AnalyzeView(view);
         }
 
         // This is the entry-point of the insolation analysis and it can be either

@@ -71,10 +71,8 @@ namespace InsolationAnalysis
                 }
             }
 
-            // The measurement count equals the number of EnumResultAccumulator values.
-            // GetSchemaIndex uses this same count to recognise managers created here, so both must
-            // stay in step, including for the PV measurement names.
-            sfm = SpatialFieldManager.CreateSpatialFieldManager(view, Enum.GetValues(typeof(EnumResultAccumulator)).GetLength(0));
+            // GetSchemaIndex uses the same counts to recognise managers created here.
+            sfm = SpatialFieldManager.CreateSpatialFieldManager(view, MeasurementCount(calcSetting.AnalysisType));
          
             string schemaName;
            
@@ -617,6 +615,15 @@ namespace InsolationAnalysis
         /// </summary>
         /// <param name="view">The active view</param>
         /// <returns>return true if the spatial field manager is initialized, otherwise return false</returns>
+        /// <summary>
+        /// The measurement count of a manager for the analysis type: the number of
+        /// EnumResultAccumulator values, or of the PV measurement names' EnumPVResultAccumulator.
+        /// </summary>
+        public static int MeasurementCount(EAnalysisType analysisType)
+        {
+            return Enum.GetValues((int)analysisType == (int)EAnalysisType.Custom ? typeof(EnumResultAccumulator) : typeof(EnumPVResultAccumulator)).GetLength(0);
+        }
+
         public bool IsInitialized(View view)
         {
             return (GetSchemaIndex(view) > -1);
@@ -634,8 +641,9 @@ namespace InsolationAnalysis
             if (null != sfm)
             {
                 // A manager counts as ours only if its measurement count matches this add-in's
-                // accumulator count. The last registered result is taken as the schema.
-                if (sfm.NumberOfMeasurements == Enum.GetValues(typeof(EnumResultAccumulator)).GetLength(0))
+                // accumulator count or PV accumulator count. The last registered result is taken
+                // as the schema.
+                if (sfm.NumberOfMeasurements == MeasurementCount(EAnalysisType.Custom) || sfm.NumberOfMeasurements == MeasurementCount(EAnalysisType.PV))
                 {
                     IList<int> registerResults = sfm.GetRegisteredResults();
                     int counts = registerResults.Count;

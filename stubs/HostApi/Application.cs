@@ -12,6 +12,7 @@ namespace Autodesk.Revit.ApplicationServices
     public class Application
     {
         internal readonly List<Document> m_documents = new List<Document>();
+        internal Autodesk.Revit.UI.UIApplication m_ui;
 
         public Application() { ControlledApplication = new ControlledApplication(this); }
 

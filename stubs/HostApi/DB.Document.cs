@@ -181,12 +181,13 @@ namespace Autodesk.Revit.DB
             finally { m_readOnly = false; }
         }
 
-        /// <summary>Hook for the host program: closing the document raises DocumentClosing and DocumentClosed.</summary>
+        /// <summary>Hook for the host program: closing the document raises DocumentClosing, activates a remaining document if it was the active one, and raises DocumentClosed.</summary>
         public bool Close(bool saveModified = false)
         {
             var app = Application.ControlledApplication;
             app.OnDocumentClosing(new DocumentClosingEventArgs(this));
             Application.m_documents.Remove(this);
+            Application.m_ui?.ActivateRemaining(this);
             app.OnDocumentClosed(new DocumentClosedEventArgs());
             return true;
         }

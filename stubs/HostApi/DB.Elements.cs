@@ -403,8 +403,10 @@ namespace Autodesk.Revit.DB
         /// <summary>Hours from UTC.</summary>
         public double TimeZone { get => m_tz; set { var o = m_tz; Document.Change(this, () => m_tz = o); m_tz = value; } }
         public string PlaceName { get; internal set; } = "";
-        /// <summary>"&lt;station id&gt;_&lt;year&gt;", e.g. "724940_2010".</summary>
-        public string WeatherStationName { get; internal set; } = "";
+        /// <summary>"&lt;station id&gt;_&lt;year&gt;", e.g. "724940_2010". Set by the host with the location the user
+        /// picks (a hook for the host program and tests).</summary>
+        public string WeatherStationName { get => m_station; set { var o = m_station; Document.Change(this, () => m_station = o); m_station = value; } }
+        private string m_station = "";
     }
 
     public class ProjectLocation : Element

@@ -17,7 +17,7 @@ namespace Autodesk.Revit.UI
     {
         internal readonly List<UIControlledApplication> m_controlled = new List<UIControlledApplication>();
 
-        public UIApplication(Autodesk.Revit.ApplicationServices.Application application) { Application = application; }
+        public UIApplication(Autodesk.Revit.ApplicationServices.Application application) { Application = application; application.m_ui = this; }
 
         public Autodesk.Revit.ApplicationServices.Application Application { get; }
         public UIDocument ActiveUIDocument { get; private set; }
@@ -41,6 +41,16 @@ namespace Autodesk.Revit.UI
         {
             Console.WriteLine("[host] command posted: " + commandId.Name);
             PostedCommands.Add(commandId);
+        }
+
+        /// <summary>What the host does when the active document closes: the last opened of the remaining documents
+        /// becomes active and ViewActivated is raised for its active view.</summary>
+        internal void ActivateRemaining(Document closed)
+        {
+            if (ActiveUIDocument == null || ActiveUIDocument.Document != closed) return;
+            var next = Application.m_documents.LastOrDefault();
+            ActiveUIDocument = next == null ? null : new UIDocument(this, next);
+            if (next?.ActiveView != null) RaiseViewActivated(closed.ActiveView, next.ActiveView);
         }
 
         internal void RaiseViewActivated(View previous, View current)

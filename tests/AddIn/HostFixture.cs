@@ -29,6 +29,8 @@ namespace Tests.AddIn
 
         public HostFixture()
         {
+            // The add-in's data folder (the weather files it caches) is new for each run.
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(Path.GetTempPath(), "host-" + Guid.NewGuid().ToString("N")));
             string sample = Path.Combine(Path.GetDirectoryName(typeof(HostFixture).Assembly.Location), "sample.xml");
             var ready = new ManualResetEventSlim();
             Exception failure = null;
