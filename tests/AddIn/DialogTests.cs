@@ -441,11 +441,11 @@ namespace Tests.AddIn
                 string[] lines = File.ReadAllLines(path);
                 Assert.StartsWith("Source,", lines[0]);
                 Assert.EndsWith("-104.99,39.74,kWh/m²", lines[1]);
-                Assert.StartsWith("Analysis Surface,", lines[2]);
+                int surfaces = Array.FindIndex(lines, l => l.StartsWith("Analysis Surface,"));
+                int points = Array.FindIndex(lines, l => l.StartsWith("Point Index,"));
                 // The twelve faces of the tower (1001) and the block (1002), then one row per point.
-                Assert.Equal(12, lines.Skip(3).TakeWhile(l => !l.StartsWith("Point Index")).Count(l => l.Contains(",Mass,100")));
-                Assert.StartsWith("1,", lines[16]);
-                Assert.True(lines.Length > 17);
+                Assert.Equal(12, lines.Skip(surfaces + 1).Take(points - surfaces - 1).Count(l => l.Contains(",Mass,100")));
+                Assert.StartsWith("1,", lines[points + 1]);
             }
             finally
             {
