@@ -608,7 +608,7 @@ public class FormStudySettings : Form
 
 	private void analysisPeriodComboBox_SelectedIndexChanged(object sender, EventArgs e)
 	{
-		resultsSettingsChanged = true;
+		studySettingsChanged = true;
 	}
 
 	private void ShowTooltip(Control control, string tooltip)

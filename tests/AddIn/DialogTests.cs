@@ -335,6 +335,29 @@ namespace Tests.AddIn
         }
 
         [Fact]
+        public void AChangeOfTheAnalysisPeriodAloneIsKept()
+        {
+            host.OpenDialog();
+            ChooseAnalysisType(0);
+            int shown = -1, kept = -1;
+            WhenShown<FormStudySettings>(study =>
+            {
+                var period = Find<ComboBox>(study, "analysisPeriodComboBox");
+                shown = period.SelectedIndex;
+                period.SelectedIndex = 1 - shown;
+                Find<Button>(study, "button_Apply").PerformClick();
+            });
+            ClickThrough("button_StudySettings");
+            WhenShown<FormStudySettings>(study =>
+            {
+                kept = Find<ComboBox>(study, "analysisPeriodComboBox").SelectedIndex;
+                study.Close();
+            });
+            ClickThrough("button_StudySettings");
+            Assert.Equal(1 - shown, kept);
+        }
+
+        [Fact]
         public void ForPvTheStudySettingsTakeTheEconomicsAndTextThatIsNotANumberCountsAsZero()
         {
             host.OpenDialog();
