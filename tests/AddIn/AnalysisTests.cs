@@ -224,6 +224,43 @@ namespace Tests.AddIn
             }
         }
 
+        [Fact]
+        public void ALightingStudyInTheViewStopsTheAnalysisWithTheInvalidSunSettingsDialog()
+        {
+            OpenDialog(EAnalysisType.Insolation);
+            SunAndShadowSettings sun = host.View3D.SunAndShadowSettings;
+            try
+            {
+                SetSunType(sun, SunAndShadowType.Lighting);
+                host.Settle();
+                host.Ui(() => SpatialFieldManager.GetSpatialFieldManager(host.View3D)?.Clear());
+                TaskDialog.Shown.Clear();
+                // Picking faces asks for an analysis once the faces are chosen.
+                host.Ui(() => host.Control<Button>("button_SurfaceSelection").PerformClick());
+                host.Settle();
+
+                TaskDialog invalid = TaskDialog.Shown.Last();
+                Assert.Equal(HostFixture.Text.GetString("QuerySunSettingInvalid"), invalid.MainInstruction);
+                Assert.Equal(HostFixture.Text.GetString("LightingStudiesInfo"), invalid.MainContent);
+                Assert.DoesNotContain(host.Ui(() => SpatialFieldManager.GetSpatialFieldManager(host.View3D).Primitives.Values.ToList()), p => p.Results.Count > 0);
+            }
+            finally
+            {
+                SetSunType(sun, SunAndShadowType.MultiDayStudy);
+                host.Settle();
+            }
+        }
+
+        void SetSunType(SunAndShadowSettings sun, SunAndShadowType type) => host.Ui(() =>
+        {
+            using (var transaction = new Transaction(host.Document, "Sun Settings"))
+            {
+                transaction.Start();
+                sun.SunAndShadowType = type;
+                transaction.Commit();
+            }
+        });
+
         void SetMassesHidden(Category mass, bool hidden) => host.Ui(() =>
         {
             using (var transaction = new Transaction(host.Document, "Visibility"))
