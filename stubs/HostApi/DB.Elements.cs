@@ -293,10 +293,15 @@ namespace Autodesk.Revit.DB
         public bool IsTemplate { get; internal set; }
         public SunAndShadowSettings SunAndShadowSettings { get; internal set; }
 
+        /// <summary>A 3D view keeps it in its "Analysis Display Style" parameter (MODEL_GRAPHICS_STYLE), which the add-in sets too.</summary>
         public ElementId AnalysisDisplayStyleId
         {
-            get => m_styleId;
-            set { var old = m_styleId; Document.Change(this, () => m_styleId = old); m_styleId = value ?? ElementId.InvalidElementId; }
+            get => get_Parameter(BuiltInParameter.MODEL_GRAPHICS_STYLE)?.AsElementId() ?? m_styleId;
+            set
+            {
+                if (get_Parameter(BuiltInParameter.MODEL_GRAPHICS_STYLE) is Parameter p) { p.Set(value ?? ElementId.InvalidElementId); return; }
+                var old = m_styleId; Document.Change(this, () => m_styleId = old); m_styleId = value ?? ElementId.InvalidElementId;
+            }
         }
 
         public bool GetCategoryHidden(ElementId categoryId) => m_hiddenCategories.Contains(categoryId);

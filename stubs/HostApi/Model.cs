@@ -92,7 +92,8 @@ namespace Autodesk.Revit
             var view = doc.AddElement(new View3D(doc, Str(x, "name", "{3D}")) { IsPerspective = Bool(x, "perspective") });
             int style = Array.IndexOf(s_styles, Str(x, "visualStyle", "Shaded"));
             if (style < 1) throw new FormatException("Unknown visualStyle " + Str(x, "visualStyle", "") + ".");
-            view.AddParameter(new InternalDefinition("Visual Style", GroupTypeId.Graphics, StorageType.Integer), style, BuiltInParameter.MODEL_GRAPHICS_STYLE);
+            view.AddParameter(new InternalDefinition("Visual Style", GroupTypeId.Graphics, StorageType.Integer), style);
+            view.AddParameter(new InternalDefinition("Analysis Display Style", GroupTypeId.Graphics, StorageType.ElementId), ElementId.InvalidElementId, BuiltInParameter.MODEL_GRAPHICS_STYLE);
             var sun = doc.AddElement(new SunAndShadowSettings(doc, view));
             view.SunAndShadowSettings = sun;
             var type = Str(x, "sun", "Still");
