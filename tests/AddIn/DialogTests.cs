@@ -358,6 +358,34 @@ namespace Tests.AddIn
         }
 
         [Fact]
+        public void AfterAPVAnalysisTheBuildingsEnergyAloneRecomputesTheOffsetAndKeepsTheResults()
+        {
+            host.OpenDialog();
+            ChooseAnalysisType(1);
+            try
+            {
+                ChooseSurfaceSet(2);
+                Analyze();
+                double energy = double.Parse(host.Ui(() => Control<Label>("label_Results1_Main").Text), System.Globalization.NumberStyles.Number);
+                WhenShown<FormStudySettings>(study =>
+                {
+                    Find<ComboBox>(study, "comboBox_BuildingEnergy").SelectedIndex = 0;
+                    Find<TextBox>(study, "textBox_BuildingEnergy").Text = "2000000";
+                    Find<Button>(study, "button_Apply").PerformClick();
+                });
+                ClickThrough("button_StudySettings");
+
+                Assert.True(HasResults);
+                Assert.Equal(string.Format(Text("RoundedPercentage"), energy / 2000000 * 100), host.Ui(() => Control<Label>("label_Results2").Text));
+                Assert.Equal(string.Format(Text("EnergyOffsetLabel"), 2000000, Text("KiloWattsPerYearLabel")), host.Ui(() => Control<Label>("label_CustomAreaSelected").Text));
+            }
+            finally
+            {
+                ChooseAnalysisType(0);
+            }
+        }
+
+        [Fact]
         public void ForPvTheStudySettingsTakeTheEconomicsAndTextThatIsNotANumberCountsAsZero()
         {
             host.OpenDialog();
