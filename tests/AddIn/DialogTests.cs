@@ -426,8 +426,6 @@ namespace Tests.AddIn
         {
             host.OpenDialog();
             ChooseAnalysisType(0);
-            // A new selection: a second analysis of unchanged faces after the results were cleared draws nothing (see the report).
-            ChooseSurfaceSet(0);
             ChooseSurfaceSet(2);
             ShowResultsSettings();
             ChooseUnits(0);
@@ -470,7 +468,6 @@ namespace Tests.AddIn
         {
             host.OpenDialog();
             ChooseAnalysisType(0);
-            ChooseSurfaceSet(0);
             ChooseSurfaceSet(2);
             ShowResultsSettings();
             ChooseUnits(0);
