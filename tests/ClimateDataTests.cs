@@ -3,6 +3,8 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading;
+using System.Windows.Forms;
 using ClimateData;
 using ClimateData.ThorServiceV2;
 using Xunit;
@@ -147,6 +149,32 @@ namespace Tests
             var daylight = climate.GetSampledDayHours(sampleType: ClimateServerUtil.SampleType.Average, numDays: 12, onlyDay: true, minGLux: 30000);
             Assert.InRange(daylight.Count, 1, 119);
             Assert.All(daylight, h => Assert.True(h.ghi > 30000 * .0079));
+            Assert.Equal(365 * 10, climate.GetSampledDayHours().Count);
+        }
+
+        [Fact]
+        public void ServerCallsFromAWindowsFormsMessageLoopReturnData()
+        {
+            int returned = 0;
+            var thread = new Thread(() =>
+            {
+                var form = new Form();
+                var timer = new System.Windows.Forms.Timer { Interval = 10 };
+                timer.Tick += (s, e) =>
+                {
+                    timer.Stop();
+                    var climate = new ClimateServerUtil();
+                    if (climate.GetStations(-33.9f, 151.2f, 1).Length == 1 && climate.GetDataFile(70012, 2010, WeatherDataFileFormat.MRA).Length > 0)
+                        returned++;
+                    if (returned < 10) timer.Start(); else form.Close();
+                };
+                form.Load += (s, e) => timer.Start();
+                Application.Run(form);
+            }) { IsBackground = true };
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            Assert.True(thread.Join(TimeSpan.FromSeconds(50)), "a call waited for its reply on the blocked message loop");
+            Assert.Equal(10, returned);
         }
 
         [Fact]

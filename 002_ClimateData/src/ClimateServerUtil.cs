@@ -425,10 +425,14 @@ namespace ClimateData
                     skiphours: skiphours
                 );
                 break;
-            case (SampleType.Extreme): break;
+            case (SampleType.Extreme):
+                weatherHoursAll = GetSpatialDaylightAutonomyExtremeWxDaysHours(numDays: numDays, sthour: sthour, enhour: enhour, wxData: sampleValu, onlyDay: onlyDay, minGLux: minGLux);
+                break;
             case (SampleType.Maximum): break;
             case (SampleType.Minimum): break;
-            case (SampleType.All): break;
+            case (SampleType.All):
+                weatherHoursAll = GetSpatialDaylightAutonomyAllDaysHours(sthour: sthour, enhour: enhour, onlyDay: onlyDay, minGLux: minGLux);
+                break;
             }
 
             return weatherHoursAll;

@@ -1,5 +1,6 @@
 using System;
 using System.ServiceModel;
+using System.Threading;
 using System.Xml;
 using ClimateData.ThorServiceV2;
 
@@ -34,12 +35,16 @@ namespace ClimateData
             binding.MaxReceivedMessageSize = int.MaxValue;
             binding.ReaderQuotas = XmlDictionaryReaderQuotas.Max;
             ChannelFactory<IWeatherService> factory = new ChannelFactory<IWeatherService>(binding, new EndpointAddress(ClimateServerAddress.Url));
+            // Mono's channel hands its reply to the caller's synchronization context, which this call blocks.
+            SynchronizationContext context = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(null);
             try
             {
                 return operation(factory.CreateChannel());
             }
             finally
             {
+                SynchronizationContext.SetSynchronizationContext(context);
                 factory.Abort();
             }
         }
