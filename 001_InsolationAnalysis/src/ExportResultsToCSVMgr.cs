@@ -287,9 +287,7 @@ namespace InsolationAnalysis
 
 				Parentrow.AddColumn(faceAreaSquareMeter.ToString());              
 
-                // This total uses the face area in square feet, not the square-metre area written
-                // in the previous column.
-                Parentrow.AddColumn((currentAverage* face.Area).ToString());
+                Parentrow.AddColumn((currentAverage* faceAreaSquareMeter).ToString());
                 m_sw.WriteLine(Parentrow);
 			}
 		}

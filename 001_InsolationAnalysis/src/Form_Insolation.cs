@@ -925,9 +925,9 @@ namespace InsolationAnalysis
 			absoluteInsolationUnitString = this.comboBox_Units.SelectedItem.ToString();
 			int loc = absoluteInsolationUnitString.IndexOf('/');
 				
-			// The selected unit text must contain '/'. The part before the first slash labels the
-			// average and the full text labels the cumulative value, so "A/B" gives "A".
-			insolationUnitString = absoluteInsolationUnitString.Substring(0, loc);
+			// The part before the first slash labels the average and the full text labels the
+			// cumulative value, so "A/B" gives "A"; a text with no slash labels both.
+			insolationUnitString = loc < 0 ? absoluteInsolationUnitString : absoluteInsolationUnitString.Substring(0, loc);
 		}
 
 		private void InitResultSettings()

@@ -442,6 +442,9 @@ namespace Tests.AddIn
             ChooseUnits(2);
             Assert.NotEqual(metric, host.Ui(() => Control<Label>("label_Results1_Main").Text));
             Assert.StartsWith(Text("FeetSquared"), host.Ui(() => Control<Label>("label_CustomAreaSelected").Text));
+            ChooseUnits(3);
+            string percent = DisplayEnumUtility.UnitEnumToStringMap[EnumResultUnits.Percent];
+            Assert.Equal(new[] { percent, percent }, host.Ui(() => new[] { Control<Label>("label_Results1_MainSupplemental").Text, Control<Label>("label_Results1_SubTextSupplemental").Text }));
             ChooseUnits(0);
 
             string[] styles = host.Ui(() => Control<ComboBox>("comboBox_Style").Items.Cast<object>().Select(i => i.ToString()).ToArray());
@@ -492,7 +495,13 @@ namespace Tests.AddIn
                 int surfaces = Array.FindIndex(lines, l => l.StartsWith("Analysis Surface,"));
                 int points = Array.FindIndex(lines, l => l.StartsWith("Point Index,"));
                 // The twelve faces of the tower (1001) and the block (1002), then one row per point.
-                Assert.Equal(12, lines.Skip(surfaces + 1).Take(points - surfaces - 1).Count(l => l.Contains(",Mass,100")));
+                double[][] rows = lines.Skip(surfaces + 1).Take(points - surfaces - 1).Where(l => l.Contains(",Mass,100"))
+                    .Select(l => l.Split(',').Skip(4).Take(3).Select(double.Parse).ToArray()).ToArray();
+                Assert.Equal(12, rows.Length);
+                // Average (kWh/m²) times the written area (m²) is the surface's total; the totals make the
+                // study's (which weighs the faces by their points, so within 1%).
+                Assert.All(rows, r => Assert.Equal(r[0] * r[1], r[2], 6));
+                Assert.InRange(rows.Sum(r => r[2]) / double.Parse(lines[1].Split(',')[7]), 0.99, 1.01);
                 Assert.StartsWith("1,", lines[points + 1]);
             }
             finally
