@@ -185,6 +185,11 @@ namespace InsolationAnalysis
             try
             {
                 newWeatherStationName = CorrectWeatherStationName(document, newWeatherStationName);
+                // A site without a station id is stored under the nearest station's name.
+                if (newWeatherStationName == m_weatherStationName)
+                {
+                    return true;
+                }
                 string[] tokens = newWeatherStationName.Split(new char[] { '_' });
                 // A corrected name must split into exactly an id and a year; anything else fails
                 // unless the current station already has the name shown here.

@@ -166,6 +166,31 @@ namespace Tests.AddIn
             }
         }
 
+        [Fact]
+        public void ASiteWithoutAStationIdAnalysesAgainWithTheNearestStation()
+        {
+            OpenDialog(EAnalysisType.Insolation);
+            SiteLocation site = host.Document.SiteLocation;
+            string station = site.WeatherStationName;
+            try
+            {
+                SetStation(site, "Denver");
+                host.Settle();
+                Analyze();
+                TaskDialog.Shown.Clear();
+                // Picking the block analyses it.
+                host.Ui(() => host.Control<Button>("button_SurfaceSelection").PerformClick());
+                Assert.True(host.WaitFor(() => InsolationAnalysisModel.GetInstance().AnalysisPackage?.CalculationStatus == EnumAnalysisStatus.Completed, 60));
+                host.Settle();
+                Assert.Empty(TaskDialog.Shown);
+                Assert.True(Number(host.Ui(() => host.Control<Label>("label_Results1_Main").Text)) > 0);
+            }
+            finally
+            {
+                SetStation(site, station);
+            }
+        }
+
         [Theory]
         [InlineData(TaskDialogResult.CommandLink1, EnumAnalysisStatus.Stopped)]
         [InlineData(TaskDialogResult.CommandLink2, EnumAnalysisStatus.Completed)]
