@@ -1,8 +1,9 @@
 // Stand-in for the host program: not the host, only its part in starting an add-in. It opens the
 // model file given on the command line, loads the add-ins named by the manifests (*.addin) beside it,
 // calls their OnStartup, runs the command of the ribbon button they added on the model's active view,
-// and runs the WinForms loop in which raised external events are run. Closing the host's window
-// closes the document and calls OnShutdown.
+// and runs the WinForms loop in which raised external events are run. Its window has a button for each
+// ribbon push button and a drop-down of the document's views that switches the active view. Closing
+// the host's window closes the document and calls OnShutdown.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -36,6 +37,21 @@ namespace Host
             };
             window.FormClosed += (s, e) => Shutdown();
             Start(args[0], window);
+            // The ribbon's push buttons, and the active document's views to switch to.
+            var bar = new WinForms.FlowLayoutPanel { Dock = WinForms.DockStyle.Fill };
+            window.Controls.Add(bar);
+            foreach (PushButton button in UIApplication.RibbonPanels.SelectMany(p => p.Items).OfType<PushButton>())
+            {
+                var push = new WinForms.Button { Text = button.ItemText, AutoSize = true };
+                push.Click += (s, e) => Console.WriteLine("[host] command: " + RunRibbonCommand(button));
+                bar.Controls.Add(push);
+            }
+            UIDocument uiDoc = UIApplication.ActiveUIDocument;
+            var views = new WinForms.ComboBox { DropDownStyle = WinForms.ComboBoxStyle.DropDownList, DisplayMember = "Name", Width = 200 };
+            views.Items.AddRange(uiDoc.Document.Elements.OfType<View>().Where(v => !v.IsTemplate).ToArray());
+            views.SelectedItem = uiDoc.ActiveView;
+            views.SelectionChangeCommitted += (s, e) => uiDoc.ActiveView = (View)views.SelectedItem;
+            bar.Controls.Add(views);
             WinForms.Application.Run(window);
             return 0;
         }
@@ -68,11 +84,11 @@ namespace Host
         }
 
         /// <summary>
-        /// What a click on the add-ins' ribbon button does: runs its command on the active view.
+        /// What a click on an add-in's ribbon button (by default the first) does: runs its command on the active view.
         /// </summary>
-        public static Result RunRibbonCommand()
+        public static Result RunRibbonCommand(PushButton button = null)
         {
-            PushButton button = UIApplication.RibbonPanels.SelectMany(p => p.Items).OfType<PushButton>().First();
+            button = button ?? UIApplication.RibbonPanels.SelectMany(p => p.Items).OfType<PushButton>().First();
             var command = (IExternalCommand)Activator.CreateInstance(Assembly.LoadFrom(button.AssemblyName).GetType(button.ClassName, true));
             string message = "";
             return command.Execute(new ExternalCommandData(UIApplication, UIApplication.ActiveUIDocument.ActiveView), ref message, new ElementSet());
