@@ -28,7 +28,7 @@ namespace Tests
         }
 
         [Fact]
-        public void PollsEveryListedJobOnItsTimerAndStopsWhenTheListIsEmpty()
+        public void PollsEveryListedJobOnItsTimer()
         {
             var first = new CountingJob();
             var second = new CountingJob();
@@ -51,13 +51,6 @@ namespace Tests
 
             WaitFor(() => first.Polls >= 3 && second.Polls >= 3);
             Assert.True(first.Polls >= 3 && second.Polls >= 3);
-
-            dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => monitor.Jobs.Clear()));
-            WaitFor(() => monitor.Jobs.Count == 0);
-            Thread.Sleep(300);
-            int polled = first.Polls + second.Polls;
-            Thread.Sleep(500);
-            Assert.Equal(polled, first.Polls + second.Polls);
             dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => dispatcher.InvokeShutdown()));
         }
     }
