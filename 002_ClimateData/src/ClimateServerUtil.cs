@@ -426,12 +426,24 @@ namespace ClimateData
                 );
                 break;
             case (SampleType.Extreme):
-                weatherHoursAll = GetSpatialDaylightAutonomyExtremeWxDaysHours(numDays: numDays, sthour: sthour, enhour: enhour, wxData: sampleValu, onlyDay: onlyDay, minGLux: minGLux);
+                weatherHoursAll = GetSpatialDaylightAutonomyExtremeWxDaysHours(
+                    numDays: numDays,
+                    sthour: sthour,
+                    enhour: enhour,
+                    wxData: sampleValu,
+                    onlyDay: onlyDay,
+                    minGLux: minGLux
+                );
                 break;
             case (SampleType.Maximum): break;
             case (SampleType.Minimum): break;
             case (SampleType.All):
-                weatherHoursAll = GetSpatialDaylightAutonomyAllDaysHours(sthour: sthour, enhour: enhour, onlyDay: onlyDay, minGLux: minGLux);
+                weatherHoursAll = GetSpatialDaylightAutonomyAllDaysHours(
+                    sthour: sthour,
+                    enhour: enhour,
+                    onlyDay: onlyDay,
+                    minGLux: minGLux
+                );
                 break;
             }
 
