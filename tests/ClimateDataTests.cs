@@ -139,12 +139,14 @@ namespace Tests
         }
 
         [Fact]
-        public void GetSampledDayHoursTakesTheHoursOfAverageDays()
+        public void GetSampledDayHoursTakesTheHoursOfAverageOrMedianDays()
         {
             ClimateServerUtil climate = Boston();
 
-            var hours = climate.GetSampledDayHours(sampleType: ClimateServerUtil.SampleType.Average, numDays: 12);
+            // By default twelve days are sampled, each with all its hours.
+            var hours = climate.GetSampledDayHours(sampleType: ClimateServerUtil.SampleType.Average);
             Assert.Equal(120, hours.Count);
+            Assert.Equal(120, climate.GetSampledDayHours(sampleType: ClimateServerUtil.SampleType.Median, numDays: 12).Count);
             Assert.All(hours, h => Assert.InRange(h.hd, 8, 17));
             var daylight = climate.GetSampledDayHours(sampleType: ClimateServerUtil.SampleType.Average, numDays: 12, onlyDay: true, minGLux: 30000);
             Assert.InRange(daylight.Count, 1, 119);

@@ -42,6 +42,10 @@ namespace Tests
                 monitor = new Monitor(null, 50);
                 monitor.Jobs.Add(first);
                 monitor.Jobs.Add(second);
+                // A second monitor whose list empties leaves the first one polling.
+                var other = new Monitor(null, 50);
+                other.Jobs.Add(new CountingJob());
+                other.Jobs.Clear();
                 ready.Set();
                 Dispatcher.Run();
             });

@@ -8,6 +8,7 @@ using Autodesk.Revit.DB.Analysis;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
@@ -277,7 +278,7 @@ namespace InsolationAnalysis
 		/// <summary>
 		/// Overwrites direct and diffuse radiation with hourly climate server data for days 1 to
 		/// 365, stored at zero-based day index doy - 1. Nothing happens when the station name is
-		/// empty. Any failure keeps the values from the weather file.
+		/// empty or the server data misses a day. A failure keeps the values from the weather file.
 		/// </summary>
 		private void SetWeatherDataFromGBSREST(AnalysisPackage calcPackage)
 		{
@@ -294,7 +295,7 @@ namespace InsolationAnalysis
 				try
 				{
 					bool loadGBSRESTData = calcPackage.Model.ClimateServerData.LoadWeatherData(wmoString);
-					if (loadGBSRESTData)
+					if (loadGBSRESTData && Enumerable.Range(1, 365).All(calcPackage.Model.ClimateServerData.WeatherDataByDays.ContainsKey))
 					{
 						WeatherData midasWeatherFile = calcPackage.SolarAnalysisController.getWeatherData();
 
@@ -417,15 +418,17 @@ namespace InsolationAnalysis
 
 				if (finishCount > 0)
 				{
+					bool finished;
 					lock (m_FinishCountLockObj)
 					{
 						calcPackage.FinishCPCount += finishCount;
+						finished = calcPackage.FinishCPCount >= calcPackage.CalculationPoints.Count;
 					}
 					if (UIMode)
 					{
 						calcPackage.InsolationForm.BeginInvoke(new UpdateAnalysisProgress(UpdateAnalysisProgressCallBack), calcPackage);
 					}
-					if (calcPackage.FinishCPCount >= calcPackage.CalculationPoints.Count)
+					if (finished)
 					{
 						if (UIMode)
 							calcPackage.InsolationForm.BeginInvoke(new PostAnalysis(PostAnalysisCallback), calcPackage);

@@ -201,7 +201,7 @@ namespace InsolationAnalysis
 
 		/// <summary>
 		/// Any state ends as Stopped. Listeners are notified only when the old state was not
-		/// Stopped, and they receive the old status, not Stopped.
+		/// Stopped.
 		/// </summary>
 		public bool ResetAnalysis()
 		{
@@ -211,9 +211,10 @@ namespace InsolationAnalysis
 				case EnumAnalysisStatus.InProgress:
 				case EnumAnalysisStatus.Completed:
 				case EnumAnalysisStatus.Paused:
-					if (m_CalculationStatus != EnumAnalysisStatus.Stopped)
-						OnAnalysisStateChanged(new AnalysisStateChangedEventArgs(m_CalculationStatus));
+					EnumAnalysisStatus oldStatus = m_CalculationStatus;
 					m_CalculationStatus = EnumAnalysisStatus.Stopped;
+					if (oldStatus != EnumAnalysisStatus.Stopped)
+						OnAnalysisStateChanged(new AnalysisStateChangedEventArgs(m_CalculationStatus));
 					return true;
 			}
 			return false;

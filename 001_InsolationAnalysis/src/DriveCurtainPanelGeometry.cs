@@ -34,7 +34,7 @@ namespace InsolationAnalysis
         /// </summary>
         private string m_CSVFieldSeparator = ",";
 
-        private static  Document famToLoadDoc;
+        private static  List<Document> famToLoadDocs = new List<Document>();
 
 
         /// <param name="activeView">
@@ -71,12 +71,12 @@ namespace InsolationAnalysis
 
             Document doc = null;
             
-             IEnumerable<FamilyInstance> FamilyInstances = from FamilyInstance type in
+             IEnumerable<FamilyInstance> FamilyInstances = from pair in
                                                                (from Element elem in new FilteredElementCollector(m_activeView.Document)
                                                                                      .OfClass(typeof(FamilyInstance))
                                                                                      .OfCategory(BuiltInCategory.OST_CurtainWallPanels)
                                                                 select new { elem, type = elem as FamilyInstance })
-                                                               select type;
+                                                               select pair.type;
             foreach (FamilyInstance familyInstance in FamilyInstances)
             {
                 Family family = familyInstance.Symbol.Family;
@@ -90,11 +90,11 @@ namespace InsolationAnalysis
                     {
                         addCurveTransaction.Start();
 
-                        IEnumerable<Form> forms = from Form type in
+                        IEnumerable<Form> forms = from pair in
                                                       (from Element elem in new FilteredElementCollector(doc)
                                                                             .OfClass(typeof(Form))
                                                        select new { elem, type = elem as Form })
-                                                  select type;
+                                                  select pair.type;
 
                         foreach (Form item in forms)
                         {
@@ -130,12 +130,12 @@ namespace InsolationAnalysis
                                                     // skipped, so j does not advance for them.
                                                     if (parma != null)
                                                     {
-                                                        // The edited family document is kept in a static
+                                                        // The edited family documents are kept in a static
                                                         // field so that DriveResultsToModifyCurtainPanelGeom
-                                                        // can load it into the project later, even from
-                                                        // another instance of this class. It holds whichever
-                                                        // family was edited most recently.
-                                                        famToLoadDoc = doc;
+                                                        // can load them into the project later, even from
+                                                        // another instance of this class.
+                                                        if (!famToLoadDocs.Contains(doc))
+                                                            famToLoadDocs.Add(doc);
                                                         FamilyParameter param = null;
                                                         if (doc.FamilyManager.get_Parameter("Insolation" + j.ToString()) == null)
                                                         {
@@ -224,10 +224,10 @@ namespace InsolationAnalysis
             {
                 transaction.Start();
 
-                // The family is loaded back into the project before any values are written, so
+                // The families are loaded back into the project before any values are written, so
                 // panel instances carry the newly added parameters. Regenerate then refreshes the
                 // model with them.
-                if (famToLoadDoc != null)
+                foreach (Document famToLoadDoc in famToLoadDocs)
                 {
                     famToLoadDoc.LoadFamily(m_activeView.Document);
                 }
@@ -263,9 +263,8 @@ namespace InsolationAnalysis
 
                     }                   
                 }
-                // If no panel edges were collected, Max throws an InvalidOperationException
-                // because the list is empty.
-                double maxEdgeLength = computerEdgeLength.Max();
+                // With no panel edges collected, no point is near a panel.
+                double maxEdgeLength = computerEdgeLength.Count > 0 ? computerEdgeLength.Max() : 0;
 
                 List<Face> fceLs = new List<Face>();
                 
@@ -375,7 +374,7 @@ namespace InsolationAnalysis
                             // The ID holds the name of the panel's insolation parameter, as set in
                             // PrepareToModifyCurtainPanelGeom.
                             string astrProd = p.AsString();
-                            SetParamVal(astrProd, averageInsolation);
+                            SetParamVal(astrProd, averageInsolation, familyInstance.Id);
                         }
                     }
                 }
@@ -386,21 +385,21 @@ namespace InsolationAnalysis
         }
 
         /// <summary>
-        /// Writes avgInsolation to the parameter named by name on every curtain panel instance that
-        /// has such a parameter.
+        /// Writes avgInsolation to the parameter named by name on the curtain panel instance panelId,
+        /// if it has such a parameter.
         /// </summary>
-        private void SetParamVal(string name, double avgInsolation)
+        private void SetParamVal(string name, double avgInsolation, ElementId panelId)
         {
-            IEnumerable<FamilyInstance> FamilyInstances = from FamilyInstance type in
+            IEnumerable<FamilyInstance> FamilyInstances = from pair in
                                                               (from Element elem in new FilteredElementCollector(m_activeView.Document)
                                                                                     .OfClass(typeof(FamilyInstance))
                                                                                     .OfCategory(BuiltInCategory.OST_CurtainWallPanels)
                                                                select new { elem, type = elem as FamilyInstance })
-                                                          select type;
+                                                          select pair.type;
             foreach (FamilyInstance familyInstance in FamilyInstances)
             {
 
-                if (familyInstance.LookupParameter(name) != null)
+                if (familyInstance.Id == panelId && familyInstance.LookupParameter(name) != null)
                 {
                     familyInstance.LookupParameter(name).Set(avgInsolation);
                 }

@@ -98,8 +98,7 @@ namespace InsolationAnalysis
 			}
 			catch
 			{
-				// If the file cannot be created, m_sw stays null and Export then fails inside its
-				// handler and again in CloseFile.
+				// If the file cannot be created, m_sw stays null and Export writes nothing.
 				MessageBox.Show(Properties.Resources.MSG_Cannot_Create_CSV + " " + csvFileName + ","
 				   + Properties.Resources.MSG_Please_Specify_A_Valid_File_location, 
 					Properties.Resources.FileDialog_Export_Title, 
@@ -111,6 +110,8 @@ namespace InsolationAnalysis
 
 		public void Export()
 		{
+			if (m_sw == null)
+				return;
 			try
 			{
 				// Runs first so the study figures are ready for the settings row. It also

@@ -64,10 +64,6 @@ namespace InsolationAnalysis
                 return m_CalComplexityCPs;
             }
             
-            // The complexity is stored before the table lookup, so a missing key throws but leaves
-            // the cache marked as that complexity.
-            m_nComplexity = nComplexity;
-            
             double dCalcPointDistance = m_CalculationPtDistTable[nComplexity];
          
             List<CalculationPoint> calPts = new List<CalculationPoint>();
@@ -197,6 +193,7 @@ namespace InsolationAnalysis
                 }
             }
             // The points and their UVs are stored in parallel lists, in the same order.
+            m_nComplexity = nComplexity;
             m_CalComplexityCPs = calPts;
             m_CalComplexityUVs = uvs;
             return calPts;
@@ -233,8 +230,8 @@ namespace InsolationAnalysis
         /// </summary>
         public void Reset()
         {
-            // The points are disposed and the lists emptied, but the complexity is kept, so a
-            // later call with the same complexity returns the empty list.
+            // The points are disposed and the lists emptied, and the complexity is forgotten, so a
+            // later call builds the points again.
             if (m_nComplexity == -1 || m_CalComplexityCPs == null)
                 return;
             foreach (CalculationPoint cp in m_CalComplexityCPs)
@@ -243,6 +240,7 @@ namespace InsolationAnalysis
             }
             m_CalComplexityCPs.Clear();
             m_CalComplexityUVs.Clear();
+            m_nComplexity = -1;
         }
         
         /// <summary>

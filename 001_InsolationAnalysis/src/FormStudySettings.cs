@@ -51,6 +51,8 @@ public class FormStudySettings : Form
 
 	private bool resultsSettingsChanged;
 
+	private ToolTip toolTip = new ToolTip();
+
 	public bool ResultsSettingsChanged
 	{
 		get
@@ -207,10 +209,9 @@ public class FormStudySettings : Form
 		textBox_BuildingEnergy.TextChanged += textBox_BuildingEnergy_TextChanged;
 		comboBox_BuildingEnergy.SelectedIndexChanged -= comboBox_BuildingEnergy_SelectedIndexChanged;
 		// The enum value is used directly as the combo index. The units label is refreshed here
-		// because the handler that normally does it is detached.
+		// because the handler that normally does it is detached; the helper attaches it again.
 		SetBuildingEnergyComboBox((int)energyOption);
 		UpdateBuildingEnergyUnits();
-		comboBox_BuildingEnergy.SelectedIndexChanged += comboBox_BuildingEnergy_SelectedIndexChanged;
 	}
 
 	public void SetEnergyCost(double cost, double escalation)
@@ -258,12 +259,17 @@ public class FormStudySettings : Form
 
 	public void SetCoverage(int coverage)
 	{
+		// A loaded value is no user edit, so the flag keeps its value.
+		bool changed = resultsSettingsChanged;
 		coverageTrackBar.Value = coverage;
+		resultsSettingsChanged = changed;
 	}
 
 	public void SetPaybackLimit(int payback)
 	{
+		bool changed = resultsSettingsChanged;
 		customTrackBar_PaybackLimit.Value = payback;
+		resultsSettingsChanged = changed;
 	}
 
 	public int GetComplexity()
@@ -506,12 +512,12 @@ public class FormStudySettings : Form
 
 	private void pictureBox_Settings_MouseHover(object sender, EventArgs e)
 	{
-		new ToolTip().SetToolTip(pictureBox_Settings, Properties.Resources.TooltipSettings);
+		toolTip.SetToolTip(pictureBox_Settings, Properties.Resources.TooltipSettings);
 	}
 
 	private void locationLabel_MouseHover(object sender, EventArgs e)
 	{
-		new ToolTip().SetToolTip(locationLabel, Properties.Resources.ToolTipLocation);
+		toolTip.SetToolTip(locationLabel, Properties.Resources.ToolTipLocation);
 	}
 
 	private void button_Apply_Click(object sender, EventArgs e)
@@ -613,7 +619,7 @@ public class FormStudySettings : Form
 
 	private void ShowTooltip(Control control, string tooltip)
 	{
-		new ToolTip().SetToolTip(control, tooltip);
+		toolTip.SetToolTip(control, tooltip);
 	}
 
 	private void textBox_BuildingEnergy_MouseHover(object sender, EventArgs e)

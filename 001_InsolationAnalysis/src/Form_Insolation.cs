@@ -765,13 +765,13 @@ namespace InsolationAnalysis
 					switch ((EnumResultAccumulator)sfm.CurrentMeasurement)
 					{
 						case EnumResultAccumulator.PEAK:
-							this.label_Title_1.Text = Properties.Resources.AverageInsolationLabel;
+							this.label_Title_1.Text = Properties.Resources.PeakInsolationLabel;
 							break;
 						case EnumResultAccumulator.CUMULATIVE:
 							this.label_Title_1.Text = Properties.Resources.CumulativeInsolationLabel;
 							break;
 						case EnumResultAccumulator.AVERAGE:
-							this.label_Title_1.Text = Properties.Resources.PeakInsolationLabel;
+							this.label_Title_1.Text = Properties.Resources.AverageInsolationLabel;
 							break;
 					}
 				}
@@ -1097,7 +1097,7 @@ namespace InsolationAnalysis
 
 		private void pictureBox_Export_MouseHover(object sender, EventArgs e)
 		{
-			System.Windows.Forms.ToolTip toolTip = new System.Windows.Forms.ToolTip();
+			System.Windows.Forms.ToolTip toolTip = m_ToolTip;
 			toolTip.SetToolTip(this.pictureBox_Export, Properties.Resources.TooltipExport);
 		}
 
@@ -1109,7 +1109,7 @@ namespace InsolationAnalysis
 
 		private void pictureBox_Info_MouseHover(object sender, EventArgs e)
 		{
-			System.Windows.Forms.ToolTip toolTip = new System.Windows.Forms.ToolTip();
+			System.Windows.Forms.ToolTip toolTip = m_ToolTip;
 			string tooltipText = string.Format(Properties.Resources.TooltipPVSummaryInfo, paybackLimit, coverage, energyCost, escalation);
 			toolTip.SetToolTip(this.pictureBox_Info, tooltipText);
 		}
@@ -1141,7 +1141,7 @@ namespace InsolationAnalysis
 		{
 			if (this.comboBox_AnalysisType.SelectedIndex == 1)
 			{
-				System.Windows.Forms.ToolTip toolTip = new System.Windows.Forms.ToolTip();
+				System.Windows.Forms.ToolTip toolTip = m_ToolTip;
 				toolTip.SetToolTip(control, tooltip);
 			}
 		}
@@ -1173,6 +1173,7 @@ namespace InsolationAnalysis
 		private InsolationAnalysisModel m_Model;
 		private View m_ActiveView;
 		private Dictionary<int, double> m_calculationPtDistTable;
+		private System.Windows.Forms.ToolTip m_ToolTip = new System.Windows.Forms.ToolTip();
 		/// <summary>
 		/// Extra pixels below the results arrow, shared by ShrinkForm and GrowForm.
 		/// </summary>
@@ -2540,7 +2541,7 @@ namespace InsolationAnalysis
                     IList<Autodesk.Revit.DB.Reference> facesRoof = memoryModel.GetValidSelectedFaces();
                     if (facesRoof.Count == 0)
                     {
-                        m_Model.ExternalEventMgr.Raise(ExternalEventTaskType.SelectRoofSurfaces);
+                        m_Model.ExternalEventMgr.Raise(ExternalEventTaskType.SelectAllMassFaces, ActiveView);
                     }
                 }
             }
@@ -2828,6 +2829,7 @@ namespace InsolationAnalysis
 					}
 				}
 			}
+			studySettings.Dispose();
 		}
         #endregion
         #endregion

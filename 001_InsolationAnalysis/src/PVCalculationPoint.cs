@@ -56,9 +56,8 @@ namespace InsolationAnalysis
         public double getPVEnergy()
         {
             double energy = 0.0;
-            // This reads the raw value, so a negative peak would give negative energy, unlike
-            // getValue.
-            double peakSolarIrradiance = calcPt.getValue(EnumResultAccumulator.NGAccumPeakIrradiation);
+            // A negative peak counts as zero, as in getValue.
+            double peakSolarIrradiance = getValue(EnumResultAccumulator.NGAccumPeakIrradiation);
             PVPanel pv = ResultsUtil.GetPanel(calcSetting.PanelType);
             energy = peakSolarIrradiance * pv.PercentEfficiency;
             return energy;

@@ -120,8 +120,7 @@ namespace InsolationAnalysis
         private static string ReadOrInitializeDocumentGuidEntity(Document doc, string transactionName)
         {
             string documentGuid = ReadDocumentGuidEntity(doc.ProjectInformation);
-            // An empty or missing identifier gets a new GUID; the value read before the write is
-            // returned, so the first call gives back null or blank.
+            // An empty or missing identifier gets a new GUID, which is returned.
             if (string.IsNullOrWhiteSpace(documentGuid))
             {
                 using (Transaction t = new Transaction(doc, transactionName))
@@ -130,6 +129,7 @@ namespace InsolationAnalysis
                     WriteDocumentGuidEntity(doc.ProjectInformation);
                     t.Commit();
                 }
+                documentGuid = ReadDocumentGuidEntity(doc.ProjectInformation);
             }
             return documentGuid;
         }

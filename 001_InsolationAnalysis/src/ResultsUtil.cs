@@ -114,6 +114,7 @@ namespace InsolationAnalysis
             // get the selected faces
             IList<Reference> selRefList = model.AnalyzeFacesMgr.GetViewAnalyzeFaces(activeView.UniqueId);
             IList<double> selRefAverageList = model.AnalyzeFacesMgr.GetViewAnalyzeFaceAverages(activeView.UniqueId);
+            selRefAverageList.Clear();
 
             for (int refIndex = 0; refIndex < selRefList.Count; refIndex++)
             {
@@ -139,8 +140,6 @@ namespace InsolationAnalysis
                 double currentAverage = currentTotal / calcList.Count;
 
                 currentAverage *= resultMultiplier;
-                // Insert shifts the later entries rather than replacing them, so the list grows on
-                // each call.
                 selRefAverageList.Insert(refIndex, currentAverage);
                 studyTotalVal += currentTotal;
 
@@ -152,8 +151,8 @@ namespace InsolationAnalysis
                 if (studyTotalVal < 0.001)
                     ret = false;
             }
-            // With no points at all, 0/0 gives NaN for the average and for the total that follows.
-            studyAverage = studyTotalVal / selectedFaceNbValues;
+            // With no points at all, the average and the total are 0.
+            studyAverage = selectedFaceNbValues > 0 ? studyTotalVal / selectedFaceNbValues : 0.0;
 
             // scale the results
             studyAverage *= resultMultiplier;
@@ -192,6 +191,7 @@ namespace InsolationAnalysis
             // get the selected faces
             IList<Reference> selRefList = model.AnalyzeFacesMgr.GetViewAnalyzeFaces(activeView.UniqueId);
             IList<double> selRefAverageList = model.AnalyzeFacesMgr.GetViewAnalyzeFaceAverages(activeView.UniqueId);
+            selRefAverageList.Clear();
 
             for (int refIndex = 0; refIndex < selRefList.Count; refIndex++)
             {

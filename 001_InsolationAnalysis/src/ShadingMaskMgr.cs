@@ -166,12 +166,19 @@ namespace InsolationAnalysis
                     GeometryObject obj = geomObjArr.Current as GeometryObject;
                     if (null != obj)
                     {
-                        // Solids nested in an instance are collected into the list for the caller
-                        // to triangulate, while meshes are sent to the mask straight away.
+                        // Solids nested in an instance, and those of instances nested in it, are
+                        // collected into the list for the caller to triangulate, while meshes are
+                        // sent to the mask straight away.
                         Solid solidTmp = obj as Solid;
                         if ( null != solidTmp )
                         {
                             GetSolids(solidTmp, ref solids);
+                        }
+
+                        GeometryInstance instTmp = obj as GeometryInstance;
+                        if (null != instTmp)
+                        {
+                            GetSolids(instTmp, ref solids);
                         }
 
                         Mesh meshTmp = obj as Mesh;

@@ -18,9 +18,7 @@ namespace InsolationAnalysis
         public IList<Reference> GetAllRoofSurfaces(View view)
         {
             IList<Reference> selectedFaceList = new List<Reference>();
-            // Roofs are collected from the whole document, not only the view; the view is used
-            // here only for its Document.
-            FilteredElementCollector collector = new FilteredElementCollector(view.Document);
+            FilteredElementCollector collector = new FilteredElementCollector(view.Document, view.Id);
             ICollection<Element> roofs = collector.OfClass(typeof(RoofBase)).ToElements();
             foreach (Element e in roofs)
             {
@@ -59,7 +57,7 @@ namespace InsolationAnalysis
                 return selectedFaceList;
             }
 
-            // Unlike the roof query, this collector is limited to elements in the view.
+            // As in the roof query, this collector is limited to elements in the view.
             FilteredElementCollector collector = new FilteredElementCollector(
                 view.Document, view.Id);
             IList<Element> masses = collector.OfCategory(BuiltInCategory.OST_Mass).ToElements();

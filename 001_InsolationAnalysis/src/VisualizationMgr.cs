@@ -201,7 +201,7 @@ namespace InsolationAnalysis
             // has been assigned yet.
             resultSchema.AnalysisDisplayStyleId = view.AnalysisDisplayStyleId;
             sfm.CurrentMeasurement = (int)calcSetting.ResultAccumulator;
-            if (sfm.CurrentMeasurement == (int)EnumPVResultAccumulator.SalesValue)
+            if ((int)calcSetting.AnalysisType != (int)EAnalysisType.Custom && sfm.CurrentMeasurement == (int)EnumPVResultAccumulator.SalesValue)
             {
                 resultSchema.CurrentUnits = (int)EnumPVResultUnits.Currency;
             }

@@ -375,7 +375,7 @@ namespace ClimateData
                                 SampleType sampleType = SampleType.All,
 
                                 WxData sampleValu = WxData.ghi,//for Average, Extreme, Maximum, Minimum, and Median
-                                int numDays = -1, //for Average, Extreme, Random, and Median
+                                int numDays = 12, //for Average, Extreme, Random, and Median
                                 int median = 50, //for Median
                                 bool onlyDay = false,
                                 int minGLux = 300
@@ -941,7 +941,7 @@ namespace ClimateData
                     List<double> testlist = wxAverage;
                     double closestValu;
 
-                    closestValu = wxAverage.OrderBy(v => Math.Abs((long)v - wxAverage.Average())).First();
+                    closestValu = wxAverage.OrderBy(v => Math.Abs(v - wxAverage.Average())).First();
                     bestDay = day + testlist.IndexOf(closestValu);
 
                 }
@@ -1126,7 +1126,7 @@ namespace ClimateData
 
                     wxExtreme.Sort();
 
-                    medianValu = wxExtreme[(int)Math.Round(wxExtreme.Count() * (median / 100.0))];
+                    medianValu = wxExtreme[Math.Min((int)Math.Round(wxExtreme.Count() * (median / 100.0)), wxExtreme.Count() - 1)];
 
                     bestDay = day + wxAverage.IndexOf(medianValu);
                 }
@@ -1143,7 +1143,7 @@ namespace ClimateData
                     for (int hour = sthour; hour < enhour; hour++)
                     {
                         WeatherDataHour tempHour = GetWeatherDataHour(bestDay, hour);
-                        if (skiphoursex)
+                        if (skiphoursex && skiphours)
                             skiphoursex = false;
                         else
                         {

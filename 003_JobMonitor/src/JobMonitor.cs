@@ -32,7 +32,9 @@ namespace JobMonitor
             {
                 if (_jobs != value)
                 {
+                    _jobs.CollectionChanged -= Jobs_CollectionChanged;
                     _jobs = value;
+                    _jobs.CollectionChanged += Jobs_CollectionChanged;
                     NotifyPropertyChanged();
                 }
             }
@@ -48,7 +50,7 @@ namespace JobMonitor
 
         #region Thread refresh
         // create timer for checking on status of jobs
-        static DispatcherTimer timer = new DispatcherTimer();
+        DispatcherTimer timer = new DispatcherTimer();
 
         // mutex for updating the jobMonitor collection
         private static readonly object MutEx = new object();
@@ -62,8 +64,7 @@ namespace JobMonitor
         {
             PollInterval = pollInterval;
             StatusCallback = statusCallback;
-            // The timer is static, so the interval of the last monitor built applies to all, and
-            // each monitor adds its own Tick handler.
+            // Each monitor has its own timer, at its own interval.
             timer.Interval = TimeSpan.FromMilliseconds(pollInterval);
             timer.Tick += UpdateJobs;
 

@@ -438,6 +438,11 @@ namespace Tests.AddIn
             host.Ui(() => Control<ComboBox>("comboBox_Data").SelectedIndex = 1);
             host.Settle();
             Assert.NotEqual(measurement, host.Ui(() => sfm.CurrentMeasurement));
+            Assert.Equal(Text("AverageInsolationLabel"), host.Ui(() => Control<Label>("label_Title_1").Text));
+            double average = double.Parse(host.Ui(() => Control<Label>("label_Results1_Main").Text));
+            host.Ui(() => Control<ComboBox>("comboBox_Data").SelectedIndex = 2);
+            host.Settle();
+            Assert.Equal(Text("PeakInsolationLabel"), host.Ui(() => Control<Label>("label_Title_1").Text));
             string metric = host.Ui(() => Control<Label>("label_Results1_Main").Text);
             ChooseUnits(2);
             Assert.NotEqual(metric, host.Ui(() => Control<Label>("label_Results1_Main").Text));
@@ -464,6 +469,13 @@ namespace Tests.AddIn
             Assert.True(host.Ui(() => Control<PictureBox>("pictureBox_Info").Visible));
             ChooseAnalysisType(0);
             Assert.False(host.Ui(() => Control<PictureBox>("pictureBox_Info").Visible));
+            // Analysed again with the average kept, the results keep their units.
+            host.Ui(() => Control<ComboBox>("comboBox_Data").SelectedIndex = 1);
+            host.Settle();
+            Analyze();
+            Assert.InRange(double.Parse(host.Ui(() => Control<Label>("label_Results1_Main").Text)) / average, 0.9, 1.1);
+            host.Ui(() => Control<ComboBox>("comboBox_Data").SelectedIndex = 0);
+            host.Settle();
         }
 
         [Fact]
@@ -503,6 +515,8 @@ namespace Tests.AddIn
                 Assert.All(rows, r => Assert.Equal(r[0] * r[1], r[2], 6));
                 Assert.InRange(rows.Sum(r => r[2]) / double.Parse(lines[1].Split(',')[7]), 0.99, 1.01);
                 Assert.StartsWith("1,", lines[points + 1]);
+                // One average a face, however often the summary was worked out.
+                Assert.Equal(12, host.Ui(() => InsolationAnalysisModel.GetInstance().AnalyzeFacesMgr.GetViewAnalyzeFaceAverages(host.View3D.UniqueId).Count));
             }
             finally
             {

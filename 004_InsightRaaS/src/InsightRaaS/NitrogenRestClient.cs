@@ -93,8 +93,8 @@ namespace InsightRaaS
 
             // mulitpart form-data
             string boundary = "----------------------------" + DateTime.Now.Ticks.ToString("x");
-            // The body starts and ends with this line, so the part is framed by a boundary on both
-            // sides.
+            // The body starts with this line and ends with it closed by two dashes, so the part is
+            // framed by a boundary on both sides.
             string boundaryLine = "\r\n--" + boundary + "\r\n";
 
             request.ContentType = "multipart/form-data; boundary=" + boundary;
@@ -110,7 +110,7 @@ namespace InsightRaaS
             Stream memStream = new MemoryStream();
 
             var requestWriter = new BinaryWriter(memStream);
-            requestWriter.Write(boundaryLine);
+            requestWriter.Write(Encoding.UTF8.GetBytes(boundaryLine));
             var stream = new FileStream(file, FileMode.Open, FileAccess.Read);
             string filename = Path.GetFileName(file);
 
@@ -242,7 +242,7 @@ namespace InsightRaaS
         {
             // Create a mime type for the file. We don't know, but it shouldn't matter that much.
             // http://msdn.microsoft.com/en-us/library/ms775147.aspx
-            string mimeType = "application/octetstream";
+            string mimeType = "application/octet-stream";
             string fileHeader = string.Format(CultureInfo.InvariantCulture, headerTemplate, "file", filename, mimeType);
             byte[] fileHeaderBytes = Encoding.UTF8.GetBytes(fileHeader);
             requestWriter.Write(fileHeaderBytes);
@@ -253,9 +253,10 @@ namespace InsightRaaS
                 requestWriter.Write(buffer, 0, bytesRead);
             }
 
-            byte[] boundaryBytes = Encoding.UTF8.GetBytes(boundaryLine);
+            // The closing delimiter: the boundary line with two trailing dashes.
+            byte[] boundaryBytes = Encoding.UTF8.GetBytes(boundaryLine.TrimEnd() + "--\r\n");
             // Don't close the request stream yet.
-            requestWriter.Write(boundaryBytes); // write a Boundary after the Content.
+            requestWriter.Write(boundaryBytes); // write the closing Boundary after the Content.
 
             stream.Close();
         }
