@@ -132,6 +132,43 @@ namespace Tests.AddIn
             Assert.Equal(Text("RoofSurfacesIfNoDetailedGeom"), TaskDialog.Shown.Single().MainInstruction);
             Assert.Equal(2, host.Ui(() => Control<ComboBox>("selectionSet_comboBox").SelectedIndex));
             Assert.StartsWith("2,527 ", Area);
+
+            // A view whose roof set lost its roof, shown again after detail surfaces were turned off
+            // on another view: the mass faces are shown and selected.
+            string path = Path.Combine(Path.GetTempPath(), "roofs-" + Guid.NewGuid().ToString("N") + ".xml");
+            File.WriteAllText(path, "<Model title=\"Roofs\"><Site latitude=\"39.74\" longitude=\"-104.99\" timeZone=\"-7\" place=\"Denver, CO\" weatherStation=\"70002_2010\"/>" +
+                "<View3D name=\"R\" sun=\"MultiDay\" active=\"true\"/><View3D name=\"S\" sun=\"MultiDay\"/><Roof id=\"2002\" name=\"Roof\" x=\"40\" y=\"0\" z=\"0\" dx=\"20\" dy=\"20\" dz=\"1\"/>" +
+                "<Mass id=\"2001\" name=\"Box\" x=\"0\" y=\"0\" z=\"0\" dx=\"20\" dy=\"20\" dz=\"20\"/></Model>");
+            Document other = host.Ui(() => host.UIApplication.OpenAndActivateDocument(path).Document);
+            File.Delete(path);
+            Func<string, View3D> view = name => host.Ui(() => new FilteredElementCollector(other).OfClass(typeof(View3D)).Cast<View3D>().Single(v => v.Name == name));
+            try
+            {
+                host.OpenDialog();
+                SetDetailSurfaces(true);
+                ChooseSurfaceSet(1);
+                host.Ui(() => host.UIApplication.ActiveUIDocument.ActiveView = view("S"));
+                host.Settle();
+                SetDetailSurfaces(false);
+                host.Ui(() =>
+                {
+                    using (var transaction = new Transaction(other, "Delete"))
+                    {
+                        transaction.Start();
+                        other.Delete(new ElementId(2002));
+                        transaction.Commit();
+                    }
+                    host.UIApplication.ActiveUIDocument.ActiveView = view("R");
+                });
+                host.Settle();
+                Assert.Equal(2, host.Ui(() => Control<ComboBox>("selectionSet_comboBox").SelectedIndex));
+                Assert.StartsWith("223 ", Area);
+            }
+            finally
+            {
+                host.Ui(() => other.Close(false));
+                host.Settle();
+            }
         }
 
         /// <summary>The user's "include detail surfaces" choice, made in the settings dialog of the study settings.</summary>
