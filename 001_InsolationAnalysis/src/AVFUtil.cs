@@ -473,8 +473,8 @@ namespace InsolationAnalysis
                         {
                             double textParamValue = 0;
                             // For a millimetre parameter the target is 2.5 mm given in feet (2.5 /
-                            // 304.8 ≈ 0.0082021). Otherwise it is 3/32 inch in feet (3/32 / 12 ≈
-                            // 0.0052083).
+                            // 304.8 ≈ 0.0082021). Otherwise it is 3/32 inch in feet (3/32 / 12 =
+                            // 0.0078125).
                             if (textParameter.GetUnitTypeId() ==
                               UnitTypeId.Millimeters)
                             {
@@ -484,7 +484,7 @@ namespace InsolationAnalysis
                             else
                             {
                                 //Text Size = 3/32 inches
-                                textParamValue = 0.0052083333333333328; // feet
+                                textParamValue = 0.0078125; // feet
                             }
                             double textVal2 =
                               textParameter.AsDouble();
