@@ -51,8 +51,6 @@ public class FormStudySettings : Form
 
 	private bool resultsSettingsChanged;
 
-	private ToolTip toolTip = new ToolTip();
-
 	public bool ResultsSettingsChanged
 	{
 		get
@@ -76,6 +74,8 @@ public class FormStudySettings : Form
 	private IList<Reference> m_selectObjects;
 
 	private int m_pointEstimation;
+
+	private ToolTip toolTip = new ToolTip();
 
 	private IContainer components;
 

@@ -1097,8 +1097,7 @@ namespace InsolationAnalysis
 
 		private void pictureBox_Export_MouseHover(object sender, EventArgs e)
 		{
-			System.Windows.Forms.ToolTip toolTip = m_ToolTip;
-			toolTip.SetToolTip(this.pictureBox_Export, Properties.Resources.TooltipExport);
+			m_ToolTip.SetToolTip(this.pictureBox_Export, Properties.Resources.TooltipExport);
 		}
 
 		private void comboBox_Data_SelectedIndexChanged(object sender, EventArgs e)
@@ -1109,9 +1108,8 @@ namespace InsolationAnalysis
 
 		private void pictureBox_Info_MouseHover(object sender, EventArgs e)
 		{
-			System.Windows.Forms.ToolTip toolTip = m_ToolTip;
 			string tooltipText = string.Format(Properties.Resources.TooltipPVSummaryInfo, paybackLimit, coverage, energyCost, escalation);
-			toolTip.SetToolTip(this.pictureBox_Info, tooltipText);
+			m_ToolTip.SetToolTip(this.pictureBox_Info, tooltipText);
 		}
 
 		private void label_Results1_Main_MouseHover(object sender, EventArgs e)
@@ -1141,8 +1139,7 @@ namespace InsolationAnalysis
 		{
 			if (this.comboBox_AnalysisType.SelectedIndex == 1)
 			{
-				System.Windows.Forms.ToolTip toolTip = m_ToolTip;
-				toolTip.SetToolTip(control, tooltip);
+				m_ToolTip.SetToolTip(control, tooltip);
 			}
 		}
 
