@@ -88,7 +88,7 @@ namespace JobMonitor
         #endregion
         #region timer events
         // method to update each job in the queue progress if possible.
-        public void UpdateJobs(object? sender, EventArgs ee)
+        public void UpdateJobs(object? sender, EventArgs e)
         {
             
             if (Jobs.Count > 0)
@@ -106,7 +106,7 @@ namespace JobMonitor
 
 
                 // make a new thread and update jobs
-                Thread tt = new Thread(
+                Thread updateThread = new Thread(
                     () =>
                     {
                         // The static lock also keeps refreshes of different monitors from
@@ -132,7 +132,7 @@ namespace JobMonitor
                     });
 
                 // start it
-                tt.Start();
+                updateThread.Start();
             }
         }
         #endregion
