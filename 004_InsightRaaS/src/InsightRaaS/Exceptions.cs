@@ -36,9 +36,9 @@ namespace InsightRaaS
         /// <summary>
         /// Converts to Error, not to success, so `if (result)` is true when the operation failed.
         /// </summary>
-        public static implicit operator bool(Result foo)
+        public static implicit operator bool(Result result)
         {
-            return foo.Error;
+            return result.Error;
         }
 
     }
