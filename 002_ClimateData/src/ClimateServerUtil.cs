@@ -938,11 +938,10 @@ namespace ClimateData
 
                 if (wxAverage != null && wxAverage.Count() == spaceGroup)
                 {
-                    List<double> testlist = wxAverage;
                     double closestValu;
 
                     closestValu = wxAverage.OrderBy(v => Math.Abs(v - wxAverage.Average())).First();
-                    bestDay = day + testlist.IndexOf(closestValu);
+                    bestDay = day + wxAverage.IndexOf(closestValu);
 
                 }
                 else
