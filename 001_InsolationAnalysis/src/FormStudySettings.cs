@@ -379,7 +379,7 @@ public class FormStudySettings : Form
 	public void UpdatePointEstimation()
 	{
 		m_pointEstimation = 0;
-		string text;
+		string spacingText;
 		foreach (Reference selectObject in m_selectObjects)
 		{
 			IList<CalculationPoint> calculationPoints = m_Model.CalculationPointMgr.GetCalculationPoints(selectObject, customTrackBar_AnalysisGrid.Value);
@@ -389,14 +389,14 @@ public class FormStudySettings : Form
 		// shows the unknown-spacing text instead of a distance.
 		if (m_calculationPtDistTable != null && m_calculationPtDistTable.Count >= customTrackBar_AnalysisGrid.Value)
 		{
-			double num = m_calculationPtDistTable[customTrackBar_AnalysisGrid.Value];
-			text = MathUtility.GetValueWithUnitString(num, m_displayUnit);
+			double spacing = m_calculationPtDistTable[customTrackBar_AnalysisGrid.Value];
+			spacingText = MathUtility.GetValueWithUnitString(spacing, m_displayUnit);
 		}
 		else
 		{
-			text = Properties.Resources.UnknownSpacingForDistanceWithUnits;
+			spacingText = Properties.Resources.UnknownSpacingForDistanceWithUnits;
 		}
-		customTrackBar_AnalysisGrid.Text = string.Format(Properties.Resources.AnalysisPointsEstimate, text, MathUtility.SetSigFigs(m_pointEstimation, 2));
+		customTrackBar_AnalysisGrid.Text = string.Format(Properties.Resources.AnalysisPointsEstimate, spacingText, MathUtility.SetSigFigs(m_pointEstimation, 2));
 	}
 
 	/// <summary>

@@ -948,7 +948,7 @@ namespace InsolationAnalysis
 			FormSurfaceSelection surface_selection_form = Singleton< FormSurfaceSelection>.GetInstance();
 			if (surface_selection_form.GetShowDialog())
 			{
-				surface_selection_form.Owner = (System.Windows.Forms.Form)this;
+				surface_selection_form.Owner = this;
 				surface_selection_form.Show();
 			}
 		}
@@ -2623,8 +2623,8 @@ namespace InsolationAnalysis
 				// Seconds per finished point times points left. For example, 120 s elapsed with 40
 				// of 100 points done gives 3 s per point and 60 points left, so 180 s shows as
 				// 00:03:00. Before any point finishes the estimate stays 00:00:00.
-				double nTime = (DateTime.Now - m_Model.AnalysisMgr.StartTime).TotalMilliseconds / (nFinishedCount * 1000);
-				nTotalSeconds = (int)(nTime * (m_Model.AnalysisMgr.TotalCPs - nFinishedCount));
+				double secondsPerPoint = (DateTime.Now - m_Model.AnalysisMgr.StartTime).TotalMilliseconds / (nFinishedCount * 1000);
+				nTotalSeconds = (int)(secondsPerPoint * (m_Model.AnalysisMgr.TotalCPs - nFinishedCount));
 			}
 			
 			int nHour = nTotalSeconds / 3600;
@@ -2759,10 +2759,10 @@ namespace InsolationAnalysis
 			}
 			FormStudySettings studySettings = new FormStudySettings(this.comboBox_AnalysisType.SelectedIndex == (int)EAnalysisType.Insolation);
 			Document doc = m_UIApp.ActiveUIDocument.Document;
-			string tmp = doc.SiteLocation.WeatherStationName;
+			string weatherStationName = doc.SiteLocation.WeatherStationName;
 			// Only the text before the first underscore of the station name is shown. A name
 			// without an underscore is shown whole.
-			string [] weatherStation = tmp.Split('_');
+			string [] weatherStation = weatherStationName.Split('_');
 			studySettings.SetLocation(String.Format(Properties.Resources.WeatherDataString, weatherStation[0], doc.SiteLocation.PlaceName));
 			IList<Autodesk.Revit.DB.Reference> validSelectedFaces = null;
 			UIMemoryModel memoryModel = m_Model.UIMemoryModelMgr.GetMemoryModelForView(m_ActiveView);
