@@ -169,8 +169,8 @@ namespace InsolationAnalysis
 
             // Passed with the style name to the SelectDisplayStyle event; its meaning is defined
             // by the event handler.
-            int ChartCoverLength = 1;
-            string Str_sChartType = settings.AnalysisType == EAnalysisType.Insolation
+            int nDisplayStyle = 1;
+            string displayStyleName = settings.AnalysisType == EAnalysisType.Insolation
                 ? Resources.AVFStyle_SolarAnalysisDefault
                 : Resources.AVFStyle_SolarAnalysisPVDefault; 
 
@@ -179,7 +179,7 @@ namespace InsolationAnalysis
 
             // The style is applied through an external event, so it may take effect after this
             // method returns.
-            model.ExternalEventMgr.Raise(ExternalEventTaskType.SelectDisplayStyle, ChartCoverLength, Str_sChartType);
+            model.ExternalEventMgr.Raise(ExternalEventTaskType.SelectDisplayStyle, nDisplayStyle, displayStyleName);
 
             // Update the memory model
             CalculationSetting CalcSetting = settings.ConvertToCalculationSetting();
@@ -551,9 +551,9 @@ namespace InsolationAnalysis
                 {
                     allChangedElementIds.Add(modifiedId);
                 }
-                foreach (ElementId addedId in e.GetDeletedElementIds())
+                foreach (ElementId deletedId in e.GetDeletedElementIds())
                 {
-                    allChangedElementIds.Add(addedId);
+                    allChangedElementIds.Add(deletedId);
                 }
 
                 bool shouldUpdateSunSettings = false;
@@ -596,7 +596,7 @@ namespace InsolationAnalysis
                                     if (displayStyleId != umm.LastDisplayStyleId)
                                     {
                                         umm.LastDisplayStyleId = displayStyleId;
-                                        m_InsolationAnalysisModel.OnDisplayStyleChanged(activeView, (changedElem as Element).Id);
+                                        m_InsolationAnalysisModel.OnDisplayStyleChanged(activeView, changedElem.Id);
                                         shouldUpdateDisplayStyle = true;
                                     }
 

@@ -33,8 +33,8 @@ namespace InsolationAnalysis
             InsolationAnalysisModel model = InsolationAnalysisModel.GetInstance();
             
             object[] parameters = model.ExternalEventMgr.GetParameters(ExternalEventTaskType.MassDynamicUpdate);
-            // Three arguments are expected: the document, the elements to analyze, and the
-            // elements the user picked.
+            // Three arguments are expected: the document, the deleted elements, and the modified
+            // elements.
             if (parameters == null || parameters.Length != 3)
                 return;
 
@@ -42,15 +42,15 @@ namespace InsolationAnalysis
             if (doc == null)
                 return;
             
-            System.Collections.Generic.IList<Autodesk.Revit.DB.ElementId> toAnalyzeElements = parameters[1] as System.Collections.Generic.IList<Autodesk.Revit.DB.ElementId>;
-            System.Collections.Generic.IList<Autodesk.Revit.DB.ElementId> userPickedElements = parameters[2] as System.Collections.Generic.IList<Autodesk.Revit.DB.ElementId>;
+            System.Collections.Generic.IList<Autodesk.Revit.DB.ElementId> deletedElementIds = parameters[1] as System.Collections.Generic.IList<Autodesk.Revit.DB.ElementId>;
+            System.Collections.Generic.IList<Autodesk.Revit.DB.ElementId> modifiedElementIds = parameters[2] as System.Collections.Generic.IList<Autodesk.Revit.DB.ElementId>;
             
-            if (toAnalyzeElements == null || userPickedElements == null)
+            if (deletedElementIds == null || modifiedElementIds == null)
                 return;
 
             // The face list is refreshed before the shading mask flag and the field manager reset,
             // so the update below works on the new faces.
-            model.AnalyzeFacesMgr.UpdateAnalyzeFaces(toAnalyzeElements, userPickedElements);
+            model.AnalyzeFacesMgr.UpdateAnalyzeFaces(deletedElementIds, modifiedElementIds);
 
             // The flag is kept per document identifier, which marks stored results for this
             // document as out of date.

@@ -246,7 +246,7 @@ namespace InsolationAnalysis
           GeometryObject go = e.get_Geometry(new Options());
           if (null != go)
             if (go.Visibility == Visibility.Invisible)
-                if ((BuiltInCategory)e.Category.BuiltInCategory != BuiltInCategory.OST_Mass)
+                if (e.Category.BuiltInCategory != BuiltInCategory.OST_Mass)
                     hiddenElementsIds.Add(e.Id);
         }
       }

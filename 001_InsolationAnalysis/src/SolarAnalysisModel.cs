@@ -433,11 +433,11 @@ namespace InsolationAnalysis
             }
         }
 
-        public void OnDisplayStyleChanged(View view, ElementId locationId)
+        public void OnDisplayStyleChanged(View view, ElementId displayStyleId)
         {
             if (DisplayStyleChanged != null)
             {
-                var args = new DisplayStyleChangedEventArgs(view, locationId);
+                var args = new DisplayStyleChangedEventArgs(view, displayStyleId);
                 DisplayStyleChanged(this, args);
             }
         }

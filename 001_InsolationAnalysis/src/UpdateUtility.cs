@@ -11,7 +11,7 @@ namespace InsolationAnalysis
         /// </summary>
         public static void UpdateRevitModel(Document doc, ICollection<ElementId> addedElementIds, ICollection<ElementId> deletedElementIds, ICollection<ElementId> modifiedElementIds)
         {
-            IList<ElementId> elementIds = new List<ElementId>();
+            IList<ElementId> addedIds = new List<ElementId>();
             IList<ElementId> deletedIds = new List<ElementId>();
             IList<ElementId> modifiedIds = new List<ElementId>();
             foreach (ElementId id in addedElementIds)
@@ -21,7 +21,7 @@ namespace InsolationAnalysis
                 GeometryObject geometry = element.get_Geometry(new Options());
                 if ((null != geometry) && (geometry.Visibility != Visibility.Invisible))
                 {
-                    elementIds.Add(id);
+                    addedIds.Add(id);
                 }
             }
             foreach (ElementId deletedId in deletedElementIds)
@@ -38,7 +38,7 @@ namespace InsolationAnalysis
                     modifiedIds.Add(modifiedId);
                 }
             }
-            if (((elementIds.Count > 0) || (deletedIds.Count > 0)) || (modifiedIds.Count > 0))
+            if (((addedIds.Count > 0) || (deletedIds.Count > 0)) || (modifiedIds.Count > 0))
             {
                 InsolationAnalysisModel instance = Singleton<InsolationAnalysisModel>.GetInstance();
                 // The filtered added ids only decide whether to raise, and they are not included
