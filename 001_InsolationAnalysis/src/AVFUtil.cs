@@ -486,11 +486,11 @@ namespace InsolationAnalysis
                                 //Text Size = 3/32 inches
                                 textParamValue = 0.0078125; // feet
                             }
-                            double textVal2 =
+                            double textSize =
                               textParameter.AsDouble();
                             // The tolerance is 0.001 ft, about 0.3 mm, which is wide enough to
                             // absorb rounding in the stored size.
-                            if (Math.Abs(textVal2 - textParamValue) < 0.001)
+                            if (Math.Abs(textSize - textParamValue) < 0.001)
                             {
                                 textNoteTypeId = textNoteType.Id;
                                 break;

@@ -32,8 +32,8 @@ namespace InsolationAnalysis
 
 	public class AnalysisMgr
 	{
-		private delegate void PostAnalysis(AnalysisPackage caclPackage);
-		private delegate void UpdateAnalysisProgress(AnalysisPackage caclPackage);
+		private delegate void PostAnalysis(AnalysisPackage calcPackage);
+		private delegate void UpdateAnalysisProgress(AnalysisPackage calcPackage);
 		private Dictionary<string, AnalysisPackage> m_viewCalculationPackageDict = new Dictionary<string, AnalysisPackage>();
 		int m_nLastProgress;
 		int m_nNextThreadIndex;
@@ -155,7 +155,7 @@ namespace InsolationAnalysis
 		private bool PreAnalysis(AnalysisPackage calcPackage)
 		{
 			List<CalculationPoint> calcPoints = new List<CalculationPoint>(1000);
-			IList<Reference> faceRefs = calcPackage.Model.AnalyzeFacesMgr.GetViewAnalyzeFaces((calcPackage.View as Element).UniqueId);
+			IList<Reference> faceRefs = calcPackage.Model.AnalyzeFacesMgr.GetViewAnalyzeFaces(calcPackage.View.UniqueId);
 			if ((null == faceRefs) || (0 == faceRefs.Count))
 				return false;
 
@@ -164,7 +164,7 @@ namespace InsolationAnalysis
 			calcPackage.SolarAnalysisController = new SolarAnalysisController();
 			// The package is registered for the view before StartAnalysis so that status queries
 			// by view id can see it.
-			calcPackage.Model.AnalysisMgr.SetCalculationPackage((calcPackage.View as Element).UniqueId, calcPackage);
+			calcPackage.Model.AnalysisMgr.SetCalculationPackage(calcPackage.View.UniqueId, calcPackage);
 
 			calcPackage.StartAnalysis();
 
@@ -305,9 +305,9 @@ namespace InsolationAnalysis
 							IList<WeatherDataHour> wdh = weatherDataByDays[doy];
 							for (int i = 0; i < wdh.Count; i++)
 							{
-								float a1 = midasWeatherFile.getHourlyDirectRad(doy - 1, i);
+								float oldDirectRad = midasWeatherFile.getHourlyDirectRad(doy - 1, i);
 								midasWeatherFile.setHourlyDirectRad(doy - 1, i, (float)wdh[i].dni);
-								float a2 = midasWeatherFile.getHourlyDiffuseRad(doy - 1, i);
+								float oldDiffuseRad = midasWeatherFile.getHourlyDiffuseRad(doy - 1, i);
 								midasWeatherFile.setHourlyDiffuseRad(doy - 1, i, (float)wdh[i].dhi);
 							}
 						}
@@ -438,22 +438,22 @@ namespace InsolationAnalysis
 			}
 		}
 
-		private void UpdateAnalysisProgressCallBack(AnalysisPackage caclPackage)
+		private void UpdateAnalysisProgressCallBack(AnalysisPackage calcPackage)
 		{
-			if (caclPackage.IsStopped())
+			if (calcPackage.IsStopped())
 				return;
-			int progress = caclPackage.GetAnalysisProgress();
+			int progress = calcPackage.GetAnalysisProgress();
 			// Progress redraws are throttled to one every 100 ms, except that 100% always goes
 			// through. Only the view shown in the form is updated.
 			if ((DateTime.Now - m_lastUpdateProgressTime).TotalMilliseconds > 100 || progress == 100)
 			{
-				if (caclPackage.View.UniqueId == caclPackage.InsolationForm.ActiveView.UniqueId)
+				if (calcPackage.View.UniqueId == calcPackage.InsolationForm.ActiveView.UniqueId)
 				{
 					if (m_nLastProgress != progress)
 					{
 						m_nLastProgress = progress;
-						caclPackage.InsolationForm.SetCalculationProgress(m_nLastProgress);
-						caclPackage.InsolationForm.UpdateEstimatedCalculationTime(false);
+						calcPackage.InsolationForm.SetCalculationProgress(m_nLastProgress);
+						calcPackage.InsolationForm.UpdateEstimatedCalculationTime(false);
 					}
 				}
 				m_lastUpdateProgressTime = DateTime.Now;

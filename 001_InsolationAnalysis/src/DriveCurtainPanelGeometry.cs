@@ -124,11 +124,11 @@ namespace InsolationAnalysis
                                                 FamilyInstance gridNodeTile = dividedSurface.GetTileFamilyInstance(gridNode, 0);
                                                 if (gridNodeTile != null)
                                                 {
-                                                    Parameter parma = gridNodeTile.LookupParameter("insolationData");
-                                                    Parameter parmaPanelID = gridNodeTile.LookupParameter("panelID");
+                                                    Parameter insolationDataParam = gridNodeTile.LookupParameter("insolationData");
+                                                    Parameter panelIDParam = gridNodeTile.LookupParameter("panelID");
                                                     // Tiles without an "insolationData" parameter are
                                                     // skipped, so j does not advance for them.
-                                                    if (parma != null)
+                                                    if (insolationDataParam != null)
                                                     {
                                                         // The edited family documents are kept in a static
                                                         // field so that DriveResultsToModifyCurtainPanelGeom
@@ -155,7 +155,7 @@ namespace InsolationAnalysis
                                                         {
                                                             doc.FamilyManager.NewType("Type 1");
                                                         }
-                                                        doc.FamilyManager.AssociateElementParameterToFamilyParameter(parma, param);
+                                                        doc.FamilyManager.AssociateElementParameterToFamilyParameter(insolationDataParam, param);
                                                         // Each new insolation parameter starts at 1.0 until
                                                         // real results are written.
                                                         doc.FamilyManager.Set(param, minimumEdgeLength);
@@ -163,20 +163,20 @@ namespace InsolationAnalysis
                                                         // that each panel can hold its own value.
                                                         doc.FamilyManager.MakeInstance(param);
 
-                                                        if (parmaPanelID != null)
+                                                        if (panelIDParam != null)
                                                         {
                                                             // add panel ID
-                                                            FamilyParameter paramTwo = null;
+                                                            FamilyParameter panelIDFamilyParam = null;
                                                             if (doc.FamilyManager.get_Parameter("ID" + j.ToString()) == null)
                                                             {
-                                                                paramTwo = doc.FamilyManager.AddParameter("ID" + j.ToString(),
+                                                                panelIDFamilyParam = doc.FamilyManager.AddParameter("ID" + j.ToString(),
                                                                                                                    new ForgeTypeId(),
                                                                                                                    SpecTypeId.String.Text,
                                                                                                                    false);
                                                             }
                                                             else
                                                             {
-                                                                paramTwo = doc.FamilyManager.get_Parameter("ID" + j.ToString());
+                                                                panelIDFamilyParam = doc.FamilyManager.get_Parameter("ID" + j.ToString());
                                                             }
                                                             // This check repeats the earlier one, so the ID
                                                             // value also has a type to be set on.
@@ -184,14 +184,14 @@ namespace InsolationAnalysis
                                                             {
                                                                 doc.FamilyManager.NewType("Type 1");
                                                             }
-                                                            doc.FamilyManager.AssociateElementParameterToFamilyParameter(parmaPanelID, paramTwo);
+                                                            doc.FamilyManager.AssociateElementParameterToFamilyParameter(panelIDParam, panelIDFamilyParam);
                                                             // The panel's ID parameter stores the name of its
                                                             // own insolation parameter.
                                                             // DriveResultsToModifyCurtainPanelGeom later reads
                                                             // this ID and passes it to SetParamVal, which finds
                                                             // the insolation parameter by that name.
-                                                            doc.FamilyManager.Set(paramTwo, "Insolation" + j.ToString());
-                                                            doc.FamilyManager.MakeInstance(paramTwo);
+                                                            doc.FamilyManager.Set(panelIDFamilyParam, "Insolation" + j.ToString());
+                                                            doc.FamilyManager.MakeInstance(panelIDFamilyParam);
                                                         }
 
                                                         // increment index by 1 - must be unique for each parameter
@@ -245,8 +245,8 @@ namespace InsolationAnalysis
                     }
                 }
                 //Get the biggest edgelength within the active View        
-                double computerMaxEdgeLength = 0;
-                List<double> computerEdgeLength = new List<double>();
+                double computedMaxEdgeLength = 0;
+                List<double> computedEdgeLengths = new List<double>();
                 foreach (FamilyInstance familyInstance in famPanels)
                 {
                     Panel panel = familyInstance as Panel;
@@ -257,14 +257,14 @@ namespace InsolationAnalysis
                         // edges are not measured. For such loops, the previous loop's length, or 0
                         // at the start, is added again.
                         if (e.Size >= 3) {
-                            computerMaxEdgeLength = GetLargestEdgeLength(e);
+                            computedMaxEdgeLength = GetLargestEdgeLength(e);
                         }
-                        computerEdgeLength.Add(computerMaxEdgeLength);
+                        computedEdgeLengths.Add(computedMaxEdgeLength);
 
                     }                   
                 }
                 // With no panel edges collected, no point is near a panel.
-                double maxEdgeLength = computerEdgeLength.Count > 0 ? computerEdgeLength.Max() : 0;
+                double maxEdgeLength = computedEdgeLengths.Count > 0 ? computedEdgeLengths.Max() : 0;
 
                 List<Face> fceLs = new List<Face>();
                 
@@ -373,8 +373,8 @@ namespace InsolationAnalysis
                             Parameter p = familyInstance.LookupParameter("panelID");
                             // The ID holds the name of the panel's insolation parameter, as set in
                             // PrepareToModifyCurtainPanelGeom.
-                            string astrProd = p.AsString();
-                            SetParamVal(astrProd, averageInsolation, familyInstance.Id);
+                            string insolationParamName = p.AsString();
+                            SetParamVal(insolationParamName, averageInsolation, familyInstance.Id);
                         }
                     }
                 }
@@ -444,13 +444,13 @@ namespace InsolationAnalysis
                 {
                     GeometryInstance inst = geomObj as GeometryInstance;
 
-                    System.Collections.IEnumerator enumerator2 = inst.SymbolGeometry.GetEnumerator();
+                    System.Collections.IEnumerator symbolEnumerator = inst.SymbolGeometry.GetEnumerator();
 
-                    enumerator2.Reset();
+                    symbolEnumerator.Reset();
 
-                    while (enumerator2.MoveNext())
+                    while (symbolEnumerator.MoveNext())
                     {
-                        geomObj = enumerator2.Current as GeometryObject;
+                        geomObj = symbolEnumerator.Current as GeometryObject;
                         geomSolid = geomObj as Solid;
                         if (null != geomSolid)
                         {
@@ -488,7 +488,7 @@ namespace InsolationAnalysis
         /// </summary>
         private double GetLargestEdgeLength(EdgeArray edge_ar)
         {
-            double maxLen = 0;
+            double len4 = 0;
             double[] a = new double[edge_ar.Size];
 
             // a[0] is still 0 here, so the search starts from 0.
@@ -509,8 +509,8 @@ namespace InsolationAnalysis
                 if(edge_ar.Size > 3)
                 {
                     Edge edge4 = edge_ar[3];
-                    maxLen = edge4.ApproximateLength;
-                    a[3] = maxLen;
+                    len4 = edge4.ApproximateLength;
+                    a[3] = len4;
                 }
 
             }

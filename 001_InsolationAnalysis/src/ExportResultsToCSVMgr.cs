@@ -342,7 +342,7 @@ namespace InsolationAnalysis
 
 						// Point positions come from the UV list matched by index, so it must be in
 						// the same order as the calculation points.
-						XYZ pVergixStd = face.Evaluate(uvs[idCount]);
+						XYZ pointXYZ = face.Evaluate(uvs[idCount]);
 
 						CSVTableRow rowValue = new CSVTableRow(m_CSVFieldSeparator);
 						rowValue.AddColumn(selectedFaceNbValues.ToString());
@@ -353,9 +353,9 @@ namespace InsolationAnalysis
 						rowValue.AddColumn((resultMultiplier * cData.getValue(accumulation)).ToString());
 						rowValue.AddColumn(face.GetHashCode().ToString());
 
-						rowValue.AddColumn(pVergixStd.X.ToString());
-						rowValue.AddColumn(pVergixStd.Y.ToString());
-						rowValue.AddColumn(pVergixStd.Z.ToString());
+						rowValue.AddColumn(pointXYZ.X.ToString());
+						rowValue.AddColumn(pointXYZ.Y.ToString());
+						rowValue.AddColumn(pointXYZ.Z.ToString());
 
 						rowValue.AddColumn(pNormal.X.ToString());
 						rowValue.AddColumn(pNormal.Y.ToString());

@@ -75,14 +75,14 @@ namespace InsolationAnalysis
             XYZ zeroXYZ = face.Evaluate(new UV(m_UVBox.Min.U, (m_UVBox.Min.V + m_UVBox.Max.V) / 2));
             XYZ centerXYZ = face.Evaluate(new UV((m_UVBox.Min.U + m_UVBox.Max.U) / 2, (m_UVBox.Min.V + m_UVBox.Max.V) / 2));
             XYZ maxUXYZ = face.Evaluate(new UV(m_UVBox.Max.U, (m_UVBox.Min.V + m_UVBox.Max.V) / 2));
-            XYZ minVXYZ = face.Evaluate(new UV((m_UVBox.Min.U + m_UVBox.Max.U) / 2, m_UVBox.Max.V));
-            XYZ maxVXYZ = face.Evaluate(new UV((m_UVBox.Min.U + m_UVBox.Max.U) / 2, (m_UVBox.Min.V + m_UVBox.Max.V) / 2));
+            XYZ maxVXYZ = face.Evaluate(new UV((m_UVBox.Min.U + m_UVBox.Max.U) / 2, m_UVBox.Max.V));
+            XYZ centerVXYZ = face.Evaluate(new UV((m_UVBox.Min.U + m_UVBox.Max.U) / 2, (m_UVBox.Min.V + m_UVBox.Max.V) / 2));
             XYZ zeroVXYZ = face.Evaluate(new UV((m_UVBox.Min.U + m_UVBox.Max.U) / 2, m_UVBox.Min.V));
 
             // Example: U length 12.3 with spacing 2 gives 6.15, which rounds to 6 columns. Each
             // count is clamped to the range 1 to 50.
             int U_Number = (int)Math.Round((zeroXYZ.DistanceTo(centerXYZ) + centerXYZ.DistanceTo(maxUXYZ)) / dCalcPointDistance);
-            int V_Number = (int)Math.Round((minVXYZ.DistanceTo(maxVXYZ) + maxVXYZ.DistanceTo(zeroVXYZ)) / dCalcPointDistance);
+            int V_Number = (int)Math.Round((maxVXYZ.DistanceTo(centerVXYZ) + centerVXYZ.DistanceTo(zeroVXYZ)) / dCalcPointDistance);
             if (U_Number <= 0)
                 U_Number = 1;
             if (U_Number > 50)
@@ -207,9 +207,9 @@ namespace InsolationAnalysis
         public List<CalculationPoint> ResetCalculationPoints()
         {
             // The current complexity is kept, and -1 forces a rebuild through the cache check.
-            int co = m_nComplexity;
+            int complexity = m_nComplexity;
             m_nComplexity = -1;
-            return GetCalculationPoints(co);
+            return GetCalculationPoints(complexity);
         }
 
         /// <summary>
@@ -264,10 +264,10 @@ namespace InsolationAnalysis
             XYZ xyz4 = face.Evaluate(uv4);
 
             // The longer of the two model-space diagonals between opposite UV corners is used.
-            double b1 = xyz1.DistanceTo(xyz4);
-            double b2 = xyz3.DistanceTo(xyz2);
+            double diagonal1 = xyz1.DistanceTo(xyz4);
+            double diagonal2 = xyz3.DistanceTo(xyz2);
 
-            ret = b1 > b2 ? b1 : b2;
+            ret = diagonal1 > diagonal2 ? diagonal1 : diagonal2;
 
             // Dividing by about √2 turns a square's diagonal into its side; a diagonal of 14.14
             // gives 10.
@@ -288,9 +288,7 @@ namespace InsolationAnalysis
             XYZ point = face.Evaluate(uv) + normal * 0.1;
             Point3D origin = new Point3D((float)point[0], (float)point[1], (float)point[2]);
 
-            CalculationPoint calPt = new CalculationPoint(origin, direction);
-
-            return calPt;
+            return new CalculationPoint(origin, direction);
         }
 
         /// <summary>
@@ -306,13 +304,11 @@ namespace InsolationAnalysis
                 if (doc == null)
                     return null;
 
-                Element elem = doc.GetElement(m_FaceRef) as Element;
+                Element elem = doc.GetElement(m_FaceRef);
                 if (elem == null || null == elem.GetGeometryObjectFromReference(m_FaceRef))
                     return null;
 
-                Autodesk.Revit.DB.Face face = elem.GetGeometryObjectFromReference(m_FaceRef) as Autodesk.Revit.DB.Face;
-                
-                return face;
+                return elem.GetGeometryObjectFromReference(m_FaceRef) as Autodesk.Revit.DB.Face;
             }
             set
             {

@@ -265,7 +265,7 @@ namespace InsolationAnalysis
                         // Apply payback limit compliant criteria
                         for(int i = 0; i < complientPoints; i++)
                         {
-                            currentAvg += ((PVCalculationPoint)paybackComplientCalcPoints[i]).getValue(EnumResultAccumulator.kValue);
+                            currentAvg += paybackComplientCalcPoints[i].getValue(EnumResultAccumulator.kValue);
                             totalPaybackYears += paybackComplientCalcPoints[i].getPaybackYears();
                         }
                         paybackCompliantPoints += complientPoints;

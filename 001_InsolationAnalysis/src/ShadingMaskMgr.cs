@@ -32,7 +32,7 @@ namespace InsolationAnalysis
             FilteredElementCollector collector
                     = new FilteredElementCollector(doc, view.Id);
 
-            DateTime time1 = System.DateTime.Now;
+            DateTime startTime = System.DateTime.Now;
             Autodesk.Revit.DB.Options options = new Options();
 
             // Element types carry no placed geometry, so only instances are visited.
@@ -66,7 +66,7 @@ namespace InsolationAnalysis
                 }
             }
         
-            DateTime time7 = System.DateTime.Now;
+            DateTime endTime = System.DateTime.Now;
 
             // The bounding box is inflated only after every triangle is added, and the spatial
             // tree is generated last so it indexes the complete set.
@@ -97,7 +97,7 @@ namespace InsolationAnalysis
 
             // The listed categories are matched by their integer values; an unlisted category
             // falls to the default and is kept.
-            BuiltInCategory cat = (BuiltInCategory)elem.Category.BuiltInCategory;
+            BuiltInCategory cat = elem.Category.BuiltInCategory;
 
             switch (cat)
             {

@@ -76,7 +76,7 @@ namespace InsolationAnalysis
          
             string schemaName;
            
-            if ((int)calcSetting.AnalysisType == (int)EAnalysisType.Custom)
+            if (calcSetting.AnalysisType == EAnalysisType.Custom)
             {
                 schemaName = Resources.CustomAVFSchemaName;
             }
@@ -116,7 +116,7 @@ namespace InsolationAnalysis
                 throw;
             }
             
-            if ((int)calcSetting.AnalysisType == (int)EAnalysisType.Custom)
+            if (calcSetting.AnalysisType == EAnalysisType.Custom)
             {
                 // The unit strings and multipliers must be in the same order as EnumResultUnits,
                 // so that CurrentUnits, set by casting the enum to int, points at the matching
@@ -201,7 +201,7 @@ namespace InsolationAnalysis
             // has been assigned yet.
             resultSchema.AnalysisDisplayStyleId = view.AnalysisDisplayStyleId;
             sfm.CurrentMeasurement = (int)calcSetting.ResultAccumulator;
-            if ((int)calcSetting.AnalysisType != (int)EAnalysisType.Custom && sfm.CurrentMeasurement == (int)EnumPVResultAccumulator.SalesValue)
+            if (calcSetting.AnalysisType != EAnalysisType.Custom && sfm.CurrentMeasurement == (int)EnumPVResultAccumulator.SalesValue)
             {
                 resultSchema.CurrentUnits = (int)EnumPVResultUnits.Currency;
             }
@@ -294,7 +294,7 @@ namespace InsolationAnalysis
 
                     IList<ValueAtPoint> ValuesAtPointUVs = new List<ValueAtPoint>();
 
-                    if ((int)calcSetting.AnalysisType == (int)EAnalysisType.Custom)
+                    if (calcSetting.AnalysisType == EAnalysisType.Custom)
                     {
                         ValuesAtPointUVs = GetPointValues(cpm, calcSetting, faceRef);
                     }
@@ -354,7 +354,7 @@ namespace InsolationAnalysis
         {
             // Points without valid values still add an empty ValueAtPoint, so the value list stays
             // aligned with the calculation point UVs.
-            float doubleValue = 0.0f;
+            float pointValue = 0.0f;
             IList<ValueAtPoint> pointValues = new List<ValueAtPoint>();
 
             List<CalculationPoint> calcPoints = cpm.GetCalculationPoints(reference, calcSetting.Complexity);
@@ -370,8 +370,8 @@ namespace InsolationAnalysis
                     // registered in Initialize.
                     foreach (EnumResultAccumulator accumulator in Enum.GetValues(typeof(EnumResultAccumulator)))
                     {
-                        doubleValue = calcPoint.getValue(accumulator);
-                        analysisResultValues.Add(doubleValue);
+                        pointValue = calcPoint.getValue(accumulator);
+                        analysisResultValues.Add(pointValue);
                     }
 
                 }
@@ -621,7 +621,7 @@ namespace InsolationAnalysis
         /// </summary>
         public static int MeasurementCount(EAnalysisType analysisType)
         {
-            return Enum.GetValues((int)analysisType == (int)EAnalysisType.Custom ? typeof(EnumResultAccumulator) : typeof(EnumPVResultAccumulator)).GetLength(0);
+            return Enum.GetValues(analysisType == EAnalysisType.Custom ? typeof(EnumResultAccumulator) : typeof(EnumPVResultAccumulator)).GetLength(0);
         }
 
         public bool IsInitialized(View view)
