@@ -24,7 +24,7 @@ namespace InsolationAnalysis
         /// <summary>
         /// The path of the last CSV export.
         /// </summary>
-        public static string m_bAutoExportLocationString = "";
+        public static string m_AutoExportLocationString = "";
 
         public CalculationSetting()
         {

@@ -1111,7 +1111,7 @@ namespace InsolationAnalysis
         {
           // Auto-export reads a static location, not a value from calcSetting; a null location
           // skips the export silently.
-          string location = CalculationSetting.m_bAutoExportLocationString;
+          string location = CalculationSetting.m_AutoExportLocationString;
           if (location != null)
           {
             // The CSV export runs before the display update, so it reflects results as they were

@@ -362,7 +362,7 @@ namespace InsolationAnalysis
             {
                 m_Model.ExternalEventMgr.Raise(ExternalEventTaskType.ExportResultsToCSV, ActiveView, exportFileName);
 				// The chosen path is remembered to prefill the next save dialog.
-				CalculationSetting.m_bAutoExportLocationString = exportFileName;
+				CalculationSetting.m_AutoExportLocationString = exportFileName;
             }
         }
 
@@ -441,7 +441,7 @@ namespace InsolationAnalysis
             if ( !string.IsNullOrWhiteSpace(exportFileName) )
             {
                 m_Model.ExternalEventMgr.Raise(ExternalEventTaskType.ExportResultsToCSV, m_ActiveView, exportFileName);
-				CalculationSetting.m_bAutoExportLocationString = exportFileName;
+				CalculationSetting.m_AutoExportLocationString = exportFileName;
             }
         }
 
@@ -1730,7 +1730,7 @@ namespace InsolationAnalysis
             fileDialog.Title = Properties.Resources.FileDialog_Export_Title;
             // The last export path is kept in a static member, so it prefills the dialog for any
             // view.
-            fileDialog.FileName = CalculationSetting.m_bAutoExportLocationString;
+            fileDialog.FileName = CalculationSetting.m_AutoExportLocationString;
 
             if (fileDialog.ShowDialog() == DialogResult.OK)
             {
