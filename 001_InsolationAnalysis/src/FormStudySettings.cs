@@ -259,17 +259,12 @@ public class FormStudySettings : Form
 
 	public void SetCoverage(int coverage)
 	{
-		// A loaded value is no user edit, so the flag keeps its value.
-		bool changed = resultsSettingsChanged;
 		coverageTrackBar.Value = coverage;
-		resultsSettingsChanged = changed;
 	}
 
 	public void SetPaybackLimit(int payback)
 	{
-		bool changed = resultsSettingsChanged;
 		customTrackBar_PaybackLimit.Value = payback;
-		resultsSettingsChanged = changed;
 	}
 
 	public int GetComplexity()

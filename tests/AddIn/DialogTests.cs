@@ -8,6 +8,7 @@ using Autodesk.Revit.UI;
 using InsolationAnalysis;
 using Xunit;
 using Form = System.Windows.Forms.Form;
+using View = Autodesk.Revit.DB.View;
 
 namespace Tests.AddIn
 {
@@ -385,6 +386,11 @@ namespace Tests.AddIn
                 Find<Button>(study, "button_Apply").PerformClick();
             });
             ClickThrough("button_StudySettings");
+            // The user looks at the sample's floor plan, as the host's view drop-down does, then at its 3D view again.
+            host.Ui(() => host.UIApplication.ActiveUIDocument.ActiveView = new FilteredElementCollector(host.Document).OfClass(typeof(View)).Cast<View>().Single(v => v.ViewType == ViewType.FloorPlan));
+            host.Settle();
+            host.Ui(() => host.UIApplication.ActiveUIDocument.ActiveView = host.View3D);
+            host.Settle();
             WhenShown<FormStudySettings>(study =>
             {
                 kept = Find<ComboBox>(study, "analysisPeriodComboBox").SelectedIndex;
