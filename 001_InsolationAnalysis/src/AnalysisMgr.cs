@@ -305,9 +305,7 @@ namespace InsolationAnalysis
 							IList<WeatherDataHour> wdh = weatherDataByDays[doy];
 							for (int i = 0; i < wdh.Count; i++)
 							{
-								float oldDirectRad = midasWeatherFile.getHourlyDirectRad(doy - 1, i);
 								midasWeatherFile.setHourlyDirectRad(doy - 1, i, (float)wdh[i].dni);
-								float oldDiffuseRad = midasWeatherFile.getHourlyDiffuseRad(doy - 1, i);
 								midasWeatherFile.setHourlyDiffuseRad(doy - 1, i, (float)wdh[i].dhi);
 							}
 						}

@@ -32,7 +32,6 @@ namespace InsolationAnalysis
             FilteredElementCollector collector
                     = new FilteredElementCollector(doc, view.Id);
 
-            DateTime startTime = System.DateTime.Now;
             Autodesk.Revit.DB.Options options = new Options();
 
             // Element types carry no placed geometry, so only instances are visited.
@@ -66,8 +65,6 @@ namespace InsolationAnalysis
                 }
             }
         
-            DateTime endTime = System.DateTime.Now;
-
             // The bounding box is inflated only after every triangle is added, and the spatial
             // tree is generated last so it indexes the complete set.
             InputPackageUtil.InflateBoundingBox();
